@@ -11,7 +11,7 @@ namespace mobileLibWebService
 
         public const string url_userInfo = "http://10.100.101.10:8080/reader/redr_info.php";
 
-        public static string loginPostStr(userInfo userinfo)
+        public static string loginPostStr(Entity.userInfo userinfo)
         {
             string str = "";
             str = "number=" + HttpUtility.UrlEncode(userinfo.userCode, Encoding.GetEncoding("UTF-8"))

@@ -42,7 +42,7 @@ namespace mobileLibWebService
                 springerArticle article = new springerArticle();
                 article.title = node.SelectSingleNode("h2").InnerText;
                 article.link = node.SelectSingleNode("h2/a").Attributes["href"].Value.ToString();
-                article.info = node.SelectSingleNode(@"//p[@class=""meta""]").InnerText;
+                article.info = node.SelectSingleNode(@".//p[@class=""meta""]").InnerText;
 
 
                 articles.Add(article);

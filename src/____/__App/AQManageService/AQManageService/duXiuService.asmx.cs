@@ -36,10 +36,10 @@ namespace mobileLibWebService
         {
             duxiuKnowledgeList duxiulist = new duxiuKnowledgeList();
 
-            strCookie = DAL.clsHtmlOperation.getMethod(url_duxiuMain);//首页cookie
+            strCookie = clsHtmlOperation.getMethod(url_duxiuMain);//首页cookie
 
             //检索
-            string searchstr = DAL.clsHtmlOperation.getMethodDecode(DP_duXiuKnowledge.url_searchMainStrCn(keyword), strCookie);
+            string searchstr = clsHtmlOperation.getMethodDecode(DP_duXiuKnowledge.url_searchMainStrCn(keyword), strCookie);
 
             //返回列表
             List<duxiuKnowledge> listduxiuknowledge = new List<duxiuKnowledge>();
@@ -78,10 +78,10 @@ namespace mobileLibWebService
         {
             duxiuKnowledgeList duxiulist = new duxiuKnowledgeList();
 
-            strCookie = DAL.clsHtmlOperation.getMethod(url_duxiuMain);//首页cookie
+            strCookie = clsHtmlOperation.getMethod(url_duxiuMain);//首页cookie
 
             //检索
-            string searchstr = DAL.clsHtmlOperation.getMethodDecode(DP_duXiuKnowledge.MoreStrCn(keyWord, page), strCookie);
+            string searchstr = clsHtmlOperation.getMethodDecode(DP_duXiuKnowledge.MoreStrCn(keyWord, page), strCookie);
 
             //返回列表
             List<duxiuKnowledge> listduxiuknowledge = new List<duxiuKnowledge>();
@@ -120,10 +120,10 @@ namespace mobileLibWebService
         public duxiuJournalList cnduxiuJournalList(string keyword)
         {
             duxiuJournalList duxiulist = new duxiuJournalList();
-            strCookie = DAL.clsHtmlOperation.getMethod(url_duxiuMain);//首页cookie
+            strCookie = clsHtmlOperation.getMethod(url_duxiuMain);//首页cookie
 
             //检索
-            string searchstr = DAL.clsHtmlOperation.getMethod(DP_duXiuKnowledge.url_searchjournalStrCn(keyword), strCookie, "");
+            string searchstr = clsHtmlOperation.getMethod(DP_duXiuKnowledge.url_searchjournalStrCn(keyword), strCookie, "");
 
             List<duxiuJournal> listduxiujournal = new List<duxiuJournal>();
             duxiulist.totalNum = "0";
@@ -161,10 +161,10 @@ namespace mobileLibWebService
         {
             duxiuJournalList duxiulist = new duxiuJournalList();
 
-            strCookie = DAL.clsHtmlOperation.getMethod(url_duxiuMain);//首页cookie
+            strCookie = clsHtmlOperation.getMethod(url_duxiuMain);//首页cookie
 
             //检索
-            string searchstr = DAL.clsHtmlOperation.getMethod(DP_duXiuKnowledge.url_morejournalStrCn(keyWord, page), strCookie, "");
+            string searchstr = clsHtmlOperation.getMethod(DP_duXiuKnowledge.url_morejournalStrCn(keyWord, page), strCookie, "");
 
             List<duxiuJournal> listduxiujournal = new List<duxiuJournal>();
             duxiulist.totalNum = "0";

@@ -1,0 +1,17 @@
+// Starts the stand-ins: the sites proxy (default 127.0.0.1:8888) and SQL Server (default 127.0.0.1:1433).
+// Usage: Sites [proxyPort [sqlPort]]; the certificate for the https sites is read from .run/ (run.sh makes it).
+using System.Text;
+
+namespace Sites;
+
+public static class Program
+{
+    public static async Task Main(string[] args)
+    {
+        Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        int proxyPort = args.Length > 0 ? int.Parse(args[0]) : 8888;
+        int sqlPort = args.Length > 1 ? int.Parse(args[1]) : 1433;
+        Proxy.LoadCertificate(Path.Combine(Directory.GetCurrentDirectory(), ".run"));
+        await Task.WhenAll(Proxy.Run(proxyPort), SqlServer.Run(sqlPort));
+    }
+}

@@ -1,0 +1,6 @@
+namespace Sites;
+
+public static class Thieme
+{
+    public static Response Handle(Request request) => Response.NotFound();
+}

@@ -1,0 +1,6 @@
+namespace Sites;
+
+public static class Wanfang
+{
+    public static Response Handle(Request request) => Response.NotFound();
+}
