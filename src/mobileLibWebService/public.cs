@@ -97,11 +97,12 @@ namespace mobileLibWebService
 					//string 循环读出
 					byte[] myDataBuffer = new byte[1024];
 					int myReadCount = 0;
-
+					MemoryStream myData = new MemoryStream();
 					while ((myReadCount = myResponseStream.Read(myDataBuffer, 0, myDataBuffer.Length)) > 0)
 					{
-						Html += Encoding.Default.GetString(myDataBuffer, 0, myReadCount);
+						myData.Write(myDataBuffer, 0, myReadCount);
 					}
+					Html = Encoding.Default.GetString(myData.ToArray());
 				}
 				
 			}

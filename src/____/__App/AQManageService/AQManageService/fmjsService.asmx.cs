@@ -54,19 +54,19 @@ namespace mobileLibWebService
                 {
                     fmjsJournal journal = new fmjsJournal();
                     //标题
-                    journal.title = node.SelectSingleNode("td/td/table[1]/tr[1]/td[2]/div").InnerText.Trim();
+                    journal.title = node.SelectSingleNode("td[2]/table[1]/tr[1]/td[2]/div").InnerText.Trim();
                     //作者
-                    journal.author = node.SelectSingleNode("td/td/table[1]/tr[3]/td[2]/a").InnerText;
+                    journal.author = node.SelectSingleNode("td[2]/table[1]/tr[3]/td[2]/a").InnerText;
                     //来源
-                    journal.source = node.SelectSingleNode("td/td/table[1]/tr[4]/td[2]/a").InnerText;
+                    journal.source = node.SelectSingleNode("td[2]/table[1]/tr[4]/td[2]/a").InnerText;
                     //相关链接
-                    journal.relatedLink = node.SelectSingleNode("td/td/table[3]/tr[1]/td[2]/a[1]").Attributes[0].Value.ToString();
+                    journal.relatedLink = node.SelectSingleNode("td[2]/table[3]/tr[1]/td[2]/a[1]").Attributes[0].Value.ToString();
                     //外链
-                    journal.linkOut = node.SelectSingleNode("td/td/table[3]/tr[2]/td[2]/a[2]").Attributes[0].Value.ToString();
+                    journal.linkOut = node.SelectSingleNode("td[2]/table[3]/tr[2]/td[2]/a[2]").Attributes[0].Value.ToString();
                     //id
-                    string hw = node.SelectSingleNode("td/td/table/tr[5]/td[2]/a").Attributes["hw"].Value.ToString();
-                    string hf = node.SelectSingleNode("td/td/table/tr[5]/td[2]/a").Attributes["hf"].Value.ToString();
-                    string pid = node.SelectSingleNode("td/td/table/tr[5]/td[2]/a").Attributes["pid"].Value.ToString();
+                    string hw = node.SelectSingleNode("td[2]/table/tr[5]/td[2]/a").Attributes["hw"].Value.ToString();
+                    string hf = node.SelectSingleNode("td[2]/table/tr[5]/td[2]/a").Attributes["hf"].Value.ToString();
+                    string pid = node.SelectSingleNode("td[2]/table/tr[5]/td[2]/a").Attributes["pid"].Value.ToString();
                     journal.id = "hw=" + hw + "&hf=" + hf + "&pid=" + pid;
                     lis.Add(journal);
                 }
