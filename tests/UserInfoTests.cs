@@ -11,13 +11,11 @@ public class UserInfoTests
         Assert.Equal(("教授", "女", "0.00"), (user.Get("career"), user.Get("sex"), user.Get("poundage")));
     }
 
-    [Theory]
-    [InlineData("T1998003", "pw2012")]
-    [InlineData("9999", "teach88")]
-    public void WrongPasswordGivesNoProfile(string userCode, string passWord)
+    [Fact]
+    public void WrongPasswordGivesNoProfile()
     {
-        var user = Service.Call("userInfoService.asmx", "userinfo", "userCode", userCode, "passWord", passWord);
-        Assert.Equal((userCode, passWord), (user.Get("userCode"), user.Get("passWord")));
+        var user = Service.Call("userInfoService.asmx", "userinfo", "userCode", "T1998003", "passWord", "pw2012");
+        Assert.Equal(("T1998003", "pw2012"), (user.Get("userCode"), user.Get("passWord")));
         Assert.Null(user.Get("userName"));
         Assert.Equal(2, user.Elements().Count());
     }

@@ -152,6 +152,7 @@ namespace mobileLibWebService
                     cookieStr += ck.Name + "=" + ck.Value + "; ";
                 }
             }
+            Response.Close();
             if (cookieStr != "")
             {
                 cookieStr = cookieStr.Remove(cookieStr.LastIndexOf("; "));
@@ -390,6 +391,7 @@ namespace mobileLibWebService
             HttpWebResponse Response = (HttpWebResponse)Request.GetResponse();
             string cookieStr = Request.CookieContainer.GetCookieHeader(Request.RequestUri);
             StreamReader sr = new StreamReader(Response.GetResponseStream());
+            Response.Close();
             return Response.Headers["Location"];
         }
 

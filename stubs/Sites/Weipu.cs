@@ -39,8 +39,7 @@ public static class Weipu
             case "/filehandle/userinfobar.aspx":
                 string id = Guid.NewGuid().ToString("N");
                 sessions[id] = true;
-                // 204: getResponseCookie never closes this answer, and Mono holds the connection until a body is read
-                return new Response { Status = 204 }.With("Set-Cookie", "ASP.NET_SessionId=" + id + "; path=/");
+                return Response.Html("<html><body>游客</body></html>").With("Set-Cookie", "ASP.NET_SessionId=" + id + "; path=/");
         }
         // the paper is named by the path (/QK/N.html, /download/files/N.pdf), ?id=N, or the posted WXID / pszNo
         string paperId = request.Query("id") ?? request.Form("WXID") ?? request.Form("pszNo") ?? Regex.Match(request.Path, @"/(\d+)\.").Groups[1].Value;
