@@ -40,7 +40,7 @@ start() {
     env LANG=C.UTF-8 http_proxy=http://127.0.0.1:8888 fastcgi-mono-server4 /applications=/:"$top/web" /socket=tcp:127.0.0.1:9000 \
         > "$run/fastcgi.log" 2>&1 &
     echo $! > "$run/fastcgi.id"
-    nginx -p "$top/" -c conf/nginx.conf -e .run/nginx-error.log &
+    nginx -p "$top/" -c conf/nginx.conf -e .run/nginx-error.log > "$run/nginx.log" 2>&1 &
     echo $! > "$run/nginx.id"
     wait_for http://127.0.0.1:8888/
     wait_for http://127.0.0.1:8080/webServiceModify.asmx

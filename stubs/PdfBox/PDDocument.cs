@@ -3,6 +3,7 @@
 using System.Text;
 using UglyToad.PdfPig;
 using UglyToad.PdfPig.Content;
+using UglyToad.PdfPig.DocumentLayoutAnalysis.TextExtractor;
 
 namespace org.pdfbox.pdmodel
 {
@@ -26,7 +27,7 @@ namespace org.pdfbox.util
             StringBuilder text = new StringBuilder();
             foreach (Page page in doc.document.GetPages())
             {
-                text.AppendLine(page.Text);
+                text.AppendLine(ContentOrderTextExtractor.GetText(page));
             }
             return text.ToString();
         }
