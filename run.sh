@@ -27,9 +27,9 @@ start() {
     stop
     build
     mkdir -p "$run"
-    # certificate of the https sites stand-in, trusted by the machine (and Mono's store, through ca-certificates-mono)
+    # certificate of the https sites stand-in, trusted by the machine (and Mono's store, through ca-certificates-mono); a subject of its own, so that Mono does not take an earlier one for it
     if [ ! -e "$run/sites.crt" ]; then
-        openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj /CN=www.thieme-connect.com \
+        openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=www.thieme-connect.com/O=sites stand-in $(date +%s)" \
             -addext subjectAltName=DNS:www.thieme-connect.com -keyout "$run/sites.key" -out "$run/sites.crt" 2>/dev/null
         cp "$run/sites.crt" /usr/local/share/ca-certificates/mobilelib-sites.crt
         update-ca-certificates > /dev/null 2>&1
