@@ -91,16 +91,7 @@ public static class Proxy
         }
     }
 
-    public static async Task Run(int port)
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, port);
-        listener.Start();
-        while (true)
-        {
-            TcpClient client = await listener.AcceptTcpClientAsync();
-            _ = Task.Run(() => Serve(client));
-        }
-    }
+    public static Task Run(int port) => Program.Listen(port, Serve);
 
     static async Task Serve(TcpClient client)
     {

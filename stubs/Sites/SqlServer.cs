@@ -19,13 +19,7 @@ public static class SqlServer
         {
             schema.ExecuteNonQuery();
         }
-        TcpListener listener = new(IPAddress.Loopback, port);
-        listener.Start();
-        while (true)
-        {
-            TcpClient client = await listener.AcceptTcpClientAsync();
-            _ = Task.Run(() => Serve(client));
-        }
+        await Program.Listen(port, Serve);
     }
 
     // one message after another: read it (all its packets), answer it
