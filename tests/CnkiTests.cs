@@ -21,6 +21,7 @@ public class CnkiTests
         Assert.Equal("2013-02-15", docs[1].Get("pubdate"));
         Assert.Equal("7", docs[1].Get("count"));
         Assert.Empty(Titles(Service.Call(Asmx, "searchCnkiList", "keyword", "骨折")));
+        Assert.Equal(["胰岛素+二甲双胍联合治疗的疗效观察"], Titles(Service.Call(Asmx, "searchCnkiList", "keyword", "胰岛素+二甲双胍")));
     }
 
     [Fact]
@@ -32,6 +33,7 @@ public class CnkiTests
         Assert.Equal("中华糖尿病杂志", second[0].Get("source"));
         Assert.Equal(Titles(Service.Call(Asmx, "searchCnkiList", "keyword", "糖尿病")), Titles(Service.Call(Asmx, "searchMoreCnkiList", "keyword", "糖尿病", "page", "1")));
         Assert.Empty(Titles(Service.Call(Asmx, "searchMoreCnkiList", "keyword", "糖尿病", "page", "3")));
+        Assert.Equal(["胰岛素+二甲双胍联合治疗的疗效观察"], Titles(Service.Call(Asmx, "searchMoreCnkiList", "keyword", "胰岛素+二甲双胍", "page", "1")));
     }
 
     [Fact]

@@ -16,6 +16,8 @@ public class FmjsTests
         Assert.Equal("related.asp?pid=5101", journals[0].Get("relatedLink"));
         Assert.Equal("http://www.ncbi.nlm.nih.gov/pubmed/?term=5101", journals[0].Get("linkOut"));
         Assert.Equal("hw=J002&hf=2012&pid=5103", journals[2].Get("id"));
+        Assert.Equal(["Sleep & Obesity in Adolescents"],
+            Service.Call(Asmx, "searchFmjs", "keyword", "sleep & obesity").Elements(Service.Ns + "fmjsJournal").Select(j => j.Get("title")));
     }
 
     [Fact]

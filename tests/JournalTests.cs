@@ -51,6 +51,20 @@ public class JournalTests
     }
 
     [Fact]
+    public void SearchesWithoutMatchAreEmpty()
+    {
+        Assert.Empty(Search("springerService.asmx", "searchSpringer", "zebrafish", 1));
+        Assert.Empty(Search("thiemeService.asmx", "searchThieme", "zebrafish", 1));
+    }
+
+    [Fact]
+    public void SearchesKeepAPlusSignInTheKeyword()
+    {
+        Assert.Equal(new[] { "Trastuzumab in HER2+ gastric tumours" }, Search("springerService.asmx", "searchSpringer", "HER2+", 1).Select(a => a.Get("title")));
+        Assert.Equal(new[] { "Lewis Acid Catalysed [4+2] Cycloadditions" }, Search("thiemeService.asmx", "searchThieme", "[4+2]", 1).Select(a => a.Get("title")));
+    }
+
+    [Fact]
     public void SearchThiemeListsMatchingArticles()
     {
         var articles = Search("thiemeService.asmx", "searchThieme", "asymmetric", 1);

@@ -20,6 +20,7 @@ public class SinomedTests
         Assert.Equal("中华医学杂志 2014, 94(1)", papers[0].Get("source"));
         Assert.Equal(DownId("20140001", "脑卒中患者磁共振成像的临床研究"), papers[0].Get("downId"));
         Assert.Equal(DownId("20140002", "脑卒中患者血清标志物的临床研究"), papers[1].Get("downId"));
+        Assert.Empty(Service.Call(Asmx, "searchSinomed", "keyword", "骨折").Elements());
     }
 
     [Fact]
@@ -29,6 +30,7 @@ public class SinomedTests
             .Elements(Service.Ns + "sinomedPaper").Select(p => p.Get("title")).ToArray();
         Assert.Equal(["脑卒中患者手术治疗的病例对照研究", "脑卒中患者营养支持的病例对照研究", "脑卒中患者心理干预的病例对照研究", "脑卒中患者药物干预的病例对照研究"], Titles(2));
         Assert.Equal(Service.Call(Asmx, "searchSinomed", "keyword", "脑卒中").Elements(Service.Ns + "sinomedPaper").Select(p => p.Get("title")), Titles(1));
+        Assert.Empty(Titles(3));
     }
 
     [Fact]

@@ -12,6 +12,15 @@ public class UserInfoTests
     }
 
     [Fact]
+    public void ReadersLoggingInTogetherEachGetTheirOwnProfile()
+    {
+        var logins = Enumerable.Range(0, 12).Select(i => i % 2 == 0 ? ("2012010101", "pw2012", "张三") : ("T1998003", "teach88", "李老师")).ToArray();
+        var names = logins.AsParallel().WithDegreeOfParallelism(12)
+            .Select(l => Service.Call("userInfoService.asmx", "userinfo", "userCode", l.Item1, "passWord", l.Item2).Get("userName")).ToArray();
+        Assert.Equal(logins.Select(l => l.Item3), names);
+    }
+
+    [Fact]
     public void WrongPasswordGivesNoProfile()
     {
         var user = Service.Call("userInfoService.asmx", "userinfo", "userCode", "T1998003", "passWord", "pw2012");

@@ -16,9 +16,13 @@ public class WanfangTests
         Assert.Equal("/D/Periodical_kxtb2014001.aspx", first[0].Get("link"));
         Assert.Equal("本文讨论石墨烯在能源存储中的应用研究，给出3组对比结果。", first[0].Get("summary"));
         Assert.Equal("石墨烯,能源存储", first[0].Get("keyword"));
+        var second = Search("石墨烯", 2);
         Assert.Equal(["石墨烯在智能制造中的应用研究", "石墨烯在智能制造中的进展综述", "石墨烯在智能制造中的性能分析", "石墨烯在智能制造中的优化方法", "石墨烯在智能制造中的实验研究"],
-            Search("石墨烯", 2).Select(p => p.Get("title")));
+            second.Select(p => p.Get("title")));
+        // a paper without keywords has no line break in its summary item
+        Assert.Equal(("本文讨论石墨烯在智能制造中的实验研究，给出17组对比结果。", ""), (second[4].Get("summary"), second[4].Get("keyword")));
         Assert.Empty(Search("骨折", 1));
+        Assert.Equal(["LiFePO4+C复合正极材料的制备"], Search("LiFePO4+C", 1).Select(p => p.Get("title")));
     }
 
     [Fact]

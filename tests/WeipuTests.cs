@@ -21,6 +21,7 @@ public class WeipuTests
         Assert.Null(first[1].Get("fund"));
         Assert.Equal(["妊娠期高血压疾病的早期预测", "高血压合并糖尿病患者的综合干预"], Titles("高血压", 2));
         Assert.Empty(Titles("肿瘤", 1));
+        Assert.Equal(["H&E染色切片的数字化质量控制"], Titles("H&E", 1));
     }
 
     [Fact]

@@ -15,18 +15,29 @@ namespace DBHelper
             return new SqlConnection(ConfigurationManager.ConnectionStrings["mobileLib"].ConnectionString);
         }
 
-        //执行命令，返回受影响的行数
+        //执行命令，返回受影响的行数；连接若由这里打开，用完即关闭
         public static int ExecuteNonQuery(SqlConnection conn, CommandType cmdType, string cmdText, params SqlParameter[] parameters)
         {
-            if (conn.State == ConnectionState.Closed)
+            bool opened = conn.State == ConnectionState.Closed;
+            if (opened)
             {
                 conn.Open();
             }
-            using (SqlCommand comm = new SqlCommand(cmdText, conn))
+            try
             {
-                comm.CommandType = cmdType;
-                comm.Parameters.AddRange(parameters);
-                return comm.ExecuteNonQuery();
+                using (SqlCommand comm = new SqlCommand(cmdText, conn))
+                {
+                    comm.CommandType = cmdType;
+                    comm.Parameters.AddRange(parameters);
+                    return comm.ExecuteNonQuery();
+                }
+            }
+            finally
+            {
+                if (opened)
+                {
+                    conn.Close();
+                }
             }
         }
 

@@ -20,7 +20,7 @@ namespace mobileLibWebService
         {
             System.Collections.Generic.List<Entity.cnkiDoc> source = new System.Collections.Generic.List<Entity.cnkiDoc>();
             string cookieStr = this.getCookieStr(keyword);
-            string text = "http://epub.cnki.net/kns/brief/brief.aspx?pagename=ASP.brief_default_result_aspx&dbPrefix=CJFQ&dbCatalog=%e4%b8%ad%e5%9b%bd%e5%ad%a6%e6%9c%af%e6%96%87%e7%8c%ae%e7%bd%91%e7%bb%9c%e5%87%ba%e7%89%88%e6%80%bb%e5%ba%93&ConfigFile=SCDBINDEX.xml&research=off&t=1368156407002&keyValue=" + keyword + "&S=1";
+            string text = "http://epub.cnki.net/kns/brief/brief.aspx?pagename=ASP.brief_default_result_aspx&dbPrefix=CJFQ&dbCatalog=%e4%b8%ad%e5%9b%bd%e5%ad%a6%e6%9c%af%e6%96%87%e7%8c%ae%e7%bd%91%e7%bb%9c%e5%87%ba%e7%89%88%e6%80%bb%e5%ba%93&ConfigFile=SCDBINDEX.xml&research=off&t=1368156407002&keyValue=" + System.Web.HttpUtility.UrlEncode(keyword) + "&S=1";
             string text2 = clsHtmlOperation.getMethod(text, cookieStr, "");
             HtmlDocument htmlDocument = new HtmlDocument();
             htmlDocument.LoadHtml(text2);
@@ -51,7 +51,7 @@ namespace mobileLibWebService
             System.Collections.Generic.List<Entity.cnkiDoc> source = new System.Collections.Generic.List<Entity.cnkiDoc>();
             string text = this.getCookieStr(keyword);
             text += "; RsPerPage=20";
-            string text2 = "http://epub.cnki.net/kns/brief/brief.aspx?pagename=ASP.brief_default_result_aspx&dbPrefix=CJFQ&dbCatalog=%e4%b8%ad%e5%9b%bd%e5%ad%a6%e6%9c%af%e6%96%87%e7%8c%ae%e7%bd%91%e7%bb%9c%e5%87%ba%e7%89%88%e6%80%bb%e5%ba%93&ConfigFile=SCDBINDEX.xml&research=off&t=1368156407002&keyValue=" + keyword + "&S=1";
+            string text2 = "http://epub.cnki.net/kns/brief/brief.aspx?pagename=ASP.brief_default_result_aspx&dbPrefix=CJFQ&dbCatalog=%e4%b8%ad%e5%9b%bd%e5%ad%a6%e6%9c%af%e6%96%87%e7%8c%ae%e7%bd%91%e7%bb%9c%e5%87%ba%e7%89%88%e6%80%bb%e5%ba%93&ConfigFile=SCDBINDEX.xml&research=off&t=1368156407002&keyValue=" + System.Web.HttpUtility.UrlEncode(keyword) + "&S=1";
             clsHtmlOperation.getMethod(text2, text, "");
             string linkURL = "http://epub.cnki.net/kns/brief/brief.aspx?curpage=" + page + "&RecordsPerPage=20&QueryID=0&ID=&turnpage=1&tpagemode=L&dbPrefix=CJFQ&Fields=&DisplayMode=listmode&PageName=ASP.brief_default_result_aspx#J_ORDER";
             string text3 = clsHtmlOperation.getMethod(linkURL, text, "");
@@ -81,7 +81,7 @@ namespace mobileLibWebService
 
         public string getCookieStr(string keyword)
         {
-            string result = clsHtmlOperation.getResponseCookie("http://epub.cnki.net/KNS/request/SearchHandler.ashx?action=&NaviCode=*&ua=1.11&PageName=ASP.brief_default_result_aspx&DbPrefix=CJFQ&DbCatalog=%e4%b8%ad%e5%9b%bd%e5%ad%a6%e6%9c%af%e6%96%87%e7%8c%ae%e7%bd%91%e7%bb%9c%e5%87%ba%e7%89%88%e6%80%bb%e5%ba%93&ConfigFile=SCDBINDEX.xml&db_opt=CJFQ&txt_1_sel=FT%24%25%3D%7C&txt_1_value1=" + keyword + "&txt_1_special1=%25&his=0&parentdb=SCDB&__=Fri%20May%2010%202013%2011%3A26%3A45%20GMT%2B0800%20(%E4%B8%AD%E5%9B%BD%E6%A0%87%E5%87%86%E6%97%B6%E9%97%B4)", "");
+            string result = clsHtmlOperation.getResponseCookie("http://epub.cnki.net/KNS/request/SearchHandler.ashx?action=&NaviCode=*&ua=1.11&PageName=ASP.brief_default_result_aspx&DbPrefix=CJFQ&DbCatalog=%e4%b8%ad%e5%9b%bd%e5%ad%a6%e6%9c%af%e6%96%87%e7%8c%ae%e7%bd%91%e7%bb%9c%e5%87%ba%e7%89%88%e6%80%bb%e5%ba%93&ConfigFile=SCDBINDEX.xml&db_opt=CJFQ&txt_1_sel=FT%24%25%3D%7C&txt_1_value1=" + System.Web.HttpUtility.UrlEncode(keyword) + "&txt_1_special1=%25&his=0&parentdb=SCDB&__=Fri%20May%2010%202013%2011%3A26%3A45%20GMT%2B0800%20(%E4%B8%AD%E5%9B%BD%E6%A0%87%E5%87%86%E6%97%B6%E9%97%B4)", "");
             return result;
         }
 
@@ -93,8 +93,8 @@ namespace mobileLibWebService
             string text = clsHtmlOperation.getMethod(url, "", "http://epub.cnki.net/kns/brief/default_result.aspx");
             text = System.Web.HttpUtility.HtmlDecode(text);
             HtmlDocument htmlDocument = new HtmlDocument();
-            HtmlNode documentNode = htmlDocument.DocumentNode;
             htmlDocument.LoadHtml(text);
+            HtmlNode documentNode = htmlDocument.DocumentNode;
             HtmlNode htmlNode = documentNode.SelectSingleNode("//div[@id=\"QK_nav\"]/ul/li[2]/a");
             if (htmlNode != null)
             {
@@ -124,6 +124,7 @@ namespace mobileLibWebService
             PDDocument pDDocument = PDDocument.load(Server.MapPath("/data/cnki/" + fileNameFromLink));
             PDFTextStripper pDFTextStripper = new PDFTextStripper();
             string text = pDFTextStripper.getText(pDDocument);
+            pDDocument.close();
             return text;
         }      
         [WebMethod]
@@ -161,8 +162,8 @@ namespace mobileLibWebService
             string url = clsHtmlOperation.getUrl(text, ref cookies, true, "http://epub.cnki.net/kns/brief/default_result.aspx", "");
             url = System.Web.HttpUtility.HtmlDecode(url);
             HtmlDocument htmlDocument = new HtmlDocument();
-            HtmlNode documentNode = htmlDocument.DocumentNode;
             htmlDocument.LoadHtml(url);
+            HtmlNode documentNode = htmlDocument.DocumentNode;
             string text2 = documentNode.SelectSingleNode("//div[@id=\"QK_nav\"]/ul/li[2]/a").Attributes[1].Value.ToString();
             string text3 = documentNode.SelectSingleNode("//span[@id=\"chTitle\"]").InnerText.Trim();
             text2 = text2.Substring(text2.IndexOf("../") + 3).Trim();
@@ -181,7 +182,7 @@ namespace mobileLibWebService
             sqlConnection.Open();
             SqlCommand sqlCommand = new SqlCommand("select * from db_Cnki where nvcLink = @nvcLink", sqlConnection);
             sqlCommand.Parameters.AddWithValue("@nvcLink", detailUrl);
-            SqlDataReader sqlDataReader = sqlCommand.ExecuteReader();
+            SqlDataReader sqlDataReader = sqlCommand.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
             string result;
             if (sqlDataReader.Read())
             {
@@ -191,6 +192,7 @@ namespace mobileLibWebService
             {
                 result = null;
             }
+            sqlDataReader.Close();
             return result;
         }
     }

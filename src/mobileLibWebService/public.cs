@@ -251,6 +251,7 @@ namespace mobileLibWebService
             //将信息读入streamreader对象
 
             string respStr = new System.IO.StreamReader(webresponse.GetResponseStream()).ReadToEnd();
+            webresponse.Close();
 
             return respStr;
 
@@ -297,6 +298,7 @@ namespace mobileLibWebService
 			//将信息读入streamreader对象
 			Encoding encode = Encoding.GetEncoding("GB2312");
 			string respStr = new System.IO.StreamReader(webresponse.GetResponseStream(), encode).ReadToEnd();
+            webresponse.Close();
 
             return respStr;
 
@@ -409,11 +411,11 @@ namespace mobileLibWebService
             byte[] bytes = Encoding.Default.GetBytes(postdata);
             Request.ContentType = "application/x-www-form-urlencoded";
             Request.ContentLength = bytes.Length;
+            Request.CookieContainer = cookies;
             using (Stream stream = Request.GetRequestStream())
             {
                 stream.Write(bytes, 0, bytes.Length);
             }
-            Request.CookieContainer = cookies;
             HttpWebResponse ResPonse = (HttpWebResponse)Request.GetResponse();
             string cookieStr = Request.CookieContainer.GetCookieHeader(Request.RequestUri);
             StreamReader sr = new StreamReader(ResPonse.GetResponseStream());
@@ -421,6 +423,24 @@ namespace mobileLibWebService
             ResPonse.Close();
             sr.Close();
             return result;
+        }
+
+        #endregion
+
+        #region 拼接站内地址
+
+        //path须为以/开头的站内路径，不能改变站点地址
+        public static string buildSiteUrl(string site, string path)
+        {
+            string full = site + path;
+            Uri uri;
+            if (path == null || !path.StartsWith("/")
+                || !Uri.TryCreate(full, UriKind.Absolute, out uri)
+                || uri.Authority != new Uri(site).Authority)
+            {
+                throw new ArgumentException("Invalid path.", "path");
+            }
+            return full;
         }
 
         #endregion

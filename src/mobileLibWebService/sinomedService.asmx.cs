@@ -41,7 +41,7 @@ namespace mobileLibWebService
         {
             List<sinomedPaper> papers = new List<sinomedPaper>();
             sinomedPaper paper = new sinomedPaper();
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; list != null && i < list.Count; i++)
             {
                 if (i % 2 == 0)
                 {
@@ -121,6 +121,7 @@ namespace mobileLibWebService
             PDDocument doc = PDDocument.load(Server.MapPath("/data/sinomed/" + fileName));
             PDFTextStripper stripper = new PDFTextStripper();
             string strText = stripper.getText(doc);
+            doc.close();
             
             return strText;
         }
@@ -193,10 +194,12 @@ namespace mobileLibWebService
             conn.Open();
             SqlCommand comm = new SqlCommand("select * from db_Sinomed where nvcLink = @nvcLink", conn);
             comm.Parameters.AddWithValue("@nvcLink", link);
-            SqlDataReader dr = comm.ExecuteReader();
-            if (dr.Read())
+            using (SqlDataReader dr = comm.ExecuteReader(CommandBehavior.CloseConnection))
             {
-                return dr["nvcFileName"].ToString();
+                if (dr.Read())
+                {
+                    return dr["nvcFileName"].ToString();
+                }
             }
 
             return null;

@@ -28,7 +28,7 @@ namespace mobileLibWebService
         public List<springerArticle> searchSpringer(string keyword, int page)
         {
             //http://link.springer.com/search/page/1?showAll=false&query=cancer&facet-content-type="Article"
-            string url = String.Format("http://link.springer.com/search/page/{0}?showAll=false&query={1}&facet-content-type=%22Article%22", page, keyword);
+            string url = String.Format("http://link.springer.com/search/page/{0}?showAll=false&query={1}&facet-content-type=%22Article%22", page, HttpUtility.UrlEncode(keyword));
             string html = clsHtmlOperation.getMethod(url, "", "");
             HtmlDocument doc = new HtmlDocument();
             doc.LoadHtml(html);
@@ -37,7 +37,7 @@ namespace mobileLibWebService
 
             List<springerArticle> articles = new List<springerArticle>();
 
-            foreach (HtmlNode node in list)
+            foreach (HtmlNode node in list ?? new HtmlNodeCollection(null))
             {
                 springerArticle article = new springerArticle();
                 article.title = node.SelectSingleNode("h2").InnerText;
@@ -53,7 +53,7 @@ namespace mobileLibWebService
         [WebMethod]
         public springerDetail getSpringerDetail(string link)
         {
-            string url = "http://link.springer.com" + link;
+            string url = clsHtmlOperation.buildSiteUrl("http://link.springer.com", link);
             string html = clsHtmlOperation.getMethod(url, "", "");
             HtmlDocument doc = new HtmlDocument();
             doc.LoadHtml(html);

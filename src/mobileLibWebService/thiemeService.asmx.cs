@@ -30,7 +30,7 @@ namespace mobileLibWebService
             //https://www.thieme-connect.com/ejournals/search
             string url = "https://www.thieme-connect.com/ejournals/search";
 
-            string para = String.Format("simpleSearch={0}&searchRadius=&searchFilter=&searchButton=&page={1}", keyword, page);
+            string para = String.Format("simpleSearch={0}&searchRadius=&searchFilter=&searchButton=&page={1}", HttpUtility.UrlEncode(keyword), page);
             string html = clsHtmlOperation.postMethod(url, para);
             html = HttpUtility.HtmlDecode(html);
             HtmlDocument doc = new HtmlDocument();
@@ -40,7 +40,7 @@ namespace mobileLibWebService
 
 
             List<thiemeJournal> journals = new List<thiemeJournal>();
-            foreach (HtmlNode node in nodes)
+            foreach (HtmlNode node in nodes ?? new HtmlNodeCollection(null))
             {
                 thiemeJournal journal = new thiemeJournal();
                 journal.author = node.SelectSingleNode(@"span[@class=""authors""]").InnerText;
@@ -60,7 +60,7 @@ namespace mobileLibWebService
         public thiemeJournalDetail getThiemeJournal(string link)
         {
             string url1 = "https://www.thieme-connect.com";
-            string url2 = url1 + link;
+            string url2 = clsHtmlOperation.buildSiteUrl(url1, link);
 
             string html = clsHtmlOperation.getMethodDecode(url2, "");
 

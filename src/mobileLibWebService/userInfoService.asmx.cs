@@ -19,12 +19,10 @@ namespace mobileLibWebService
 
     public class userInfo : System.Web.Services.WebService
     {
-        static private string strCookie = "";
-
         [WebMethod]
         public Entity.userInfo userinfo(string userCode, string passWord)
         {
-            strCookie = clsHtmlOperation.getMethod("http://10.100.101.10:8080/reader/login.php");
+            string strCookie = clsHtmlOperation.getMethod("http://10.100.101.10:8080/reader/login.php");
             Entity.userInfo userInfo = new Entity.userInfo();
             userInfo.userCode = userCode;
             userInfo.passWord = passWord;

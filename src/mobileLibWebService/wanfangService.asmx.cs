@@ -11,6 +11,7 @@ using org.pdfbox.util;
 using DAL;
 using DBHelper;
 using System.Data.SqlClient;
+using System.Data;
 
 namespace mobileLibWebService
 {
@@ -48,7 +49,7 @@ namespace mobileLibWebService
             cookies = getNewSessionCookie();
 
             List<wanfangPaper> papers = new List<wanfangPaper>();
-            string url = "http://10.90.0.17/S/paper.aspx?q=" + keyword + "&p=" + page;
+            string url = "http://10.90.0.17/S/paper.aspx?q=" + HttpUtility.UrlEncode(keyword) + "&p=" + page;
             string html = clsHtmlOperation.getUrl(url, ref cookies, true, "", "");
             //解析html
 
@@ -68,12 +69,15 @@ namespace mobileLibWebService
                     paper.link = clsHtmlOperation.ExtractHrefFromNode(node, "li/a");
 
                     //提取摘要和关键词
-                    paper.summary = node.SelectSingleNode("li[3]").InnerHtml;
+                    paper.summary = node.SelectSingleNode("li[3]") == null ? "" : node.SelectSingleNode("li[3]").InnerHtml;
 
-                    paper.summary = paper.summary.Remove(paper.summary.IndexOf("<br>"));
+                    if (paper.summary.IndexOf("<br>") >= 0)
+                    {
+                        paper.summary = paper.summary.Remove(paper.summary.IndexOf("<br>"));
+                    }
                     paper.summary = clsHtmlOperation.StripHTML(paper.summary);
 
-                    paper.keyword = node.SelectSingleNode("li[3]/p").InnerText;
+                    paper.keyword = node.SelectSingleNode("li[3]/p") == null ? "" : node.SelectSingleNode("li[3]/p").InnerText;
                     paper.keyword = paper.keyword.Replace("关键词：", "");
                     paper.keyword = paper.keyword.Replace("&nbsp;&nbsp;&nbsp;", ",");
 
@@ -90,7 +94,7 @@ namespace mobileLibWebService
             cookies = getNewSessionCookie();
             //首先获取文章的详细信息
             wanfangDetail detail = new wanfangDetail();
-            url = "http://10.90.0.17" + url;
+            url = clsHtmlOperation.buildSiteUrl("http://10.90.0.17", url);
             string html = clsHtmlOperation.getUrl(url, ref cookies, true, "", "");
 
             HtmlDocument doc = new HtmlDocument();
@@ -127,6 +131,7 @@ namespace mobileLibWebService
             PDDocument doc = PDDocument.load(Server.MapPath("/data/wanfang/" + fileName));
             PDFTextStripper stripper = new PDFTextStripper();
             string strText = stripper.getText(doc);
+            doc.close();
             
 
             return strText;
@@ -149,10 +154,12 @@ namespace mobileLibWebService
             conn.Open();
             SqlCommand comm = new SqlCommand("select * from db_WanFang where nvcLink = @nvcLink", conn);
             comm.Parameters.AddWithValue("@nvcLink", url);
-            SqlDataReader dr = comm.ExecuteReader();
-            if (dr.Read())
+            using (SqlDataReader dr = comm.ExecuteReader(CommandBehavior.CloseConnection))
             {
-                return dr["nvcFileName"].ToString();
+                if (dr.Read())
+                {
+                    return dr["nvcFileName"].ToString();
+                }
             }
             wanfangDetail detail = getWanfangDetail(url);
 

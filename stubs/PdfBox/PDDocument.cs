@@ -15,6 +15,11 @@ namespace org.pdfbox.pdmodel
         {
             return new PDDocument { document = PdfDocument.Open(fileName) };
         }
+
+        public void close()
+        {
+            document.Dispose();
+        }
     }
 }
 

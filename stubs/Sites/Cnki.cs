@@ -15,14 +15,15 @@ public static class Cnki
     static readonly string[] authors = { "王明", "李华", "张伟", "刘洋", "陈静", "杨帆", "赵磊" };
     static readonly string[] institutes = { "北京大学医学部", "复旦大学附属中山医院", "四川大学华西医院", "中山大学附属第一医院" };
 
-    // 72 papers, 24 a topic
+    // 72 papers, 24 a topic, and one whose title holds a plus sign
     static readonly Paper[] papers = Enumerable.Range(0, 72).Select(i =>
     {
         string topic = topics[i / 24], title = groups[i / 8 % 3] + topic + "患者" + aspects[i % 8];
         return new Paper($"ZHYX2013{i + 1:D4}", title, $"{topicsEn[i / 24]} study {i + 1}", authors[i % 7] + ";" + authors[(i + 3) % 7],
             institutes[i % 4], "中华" + topic + "杂志", $"2013-{i % 12 + 1:D2}-15", i * 7 % 40,
             $"目的 探讨{title}。方法 纳入{60 + i}例患者进行分析。结论 结果可为临床提供参考。", topic + ";" + aspects[i % 8]);
-    }).ToArray();
+    }).Append(new Paper("ZHYX20130073", "胰岛素+二甲双胍联合治疗的疗效观察", "Insulin plus metformin", "王明;李华", "北京大学医学部", "中华内分泌代谢杂志",
+        "2013-06-15", 5, "目的 观察胰岛素+二甲双胍联合治疗的疗效。方法 纳入80例患者进行分析。结论 联合治疗控糖更好。", "胰岛素;二甲双胍")).ToArray();
 
     // the download chain on www.cnki.net: a POST, two hops, the PDF
     static readonly string[] chain = { "/KCMS/download.aspx", "/KCMS/logincheck.aspx", "/KCMS/dflogin.aspx", "/KCMS/pdf.aspx" };

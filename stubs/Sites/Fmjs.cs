@@ -23,6 +23,8 @@ public static class Fmjs
         new("5103", "Hypertension Control in Type 2 Diabetes", "Lee M", "J002", "2012"),
         new("5104", "Insulin Pump Therapy in Adolescents", "Garcia R", "J002", "2011"),
         new("5105", "Global Burden of Stroke", "Chen Y", "J003", "2013"),
+        new("5106", "Sleep & Obesity in Adolescents", "Park H", "J003", "2013"),
+        new("5107", "Sleep Apnoea in Adults", "Novak P", "J003", "2012"),
     ];
 
     const string SessionName = "ASPSESSIONIDQQTDRBAR";

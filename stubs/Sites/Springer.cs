@@ -17,6 +17,7 @@ public static class Springer
         new("10.1007/s12032-013-0690-3", "Exercise after treatment of prostate tumours", "David Hall|Sam Reed", "Medical Oncology", "Volume 30, Issue 4", "December 2013", null, "Men who exercised after prostate cancer treatment reported less fatigue."),
         new("10.1007/s10853-013-7521-4", "Graphene oxide membranes for water filtration", "Rui Wang|Tao Liu", "Journal of Materials Science", "Volume 48, Issue 20, pp 7034-7041", "October 2013", "Graphene oxide, Membrane", "Stacked graphene oxide sheets removed 98% of dissolved salts."),
         new("10.1007/s00018-013-1333-0", "Chaperones in protein folding", "Laura Stein", "Cellular and Molecular Life Sciences", "Volume 70, Issue 16, pp 2901-2912", "August 2013", "Chaperone, Protein folding", "Heat shock proteins guide newly made chains into their native shape."),
+        new("10.1007/s10120-013-0281-6", "Trastuzumab in HER2+ gastric tumours", "Mei Lin", "Gastric Cancer", "Volume 16, Issue 3, pp 301-307", "July 2013", "Trastuzumab, HER2", "HER2-positive tumours of the stomach shrank under trastuzumab."),
     ];
 
     public static Response Handle(Request request)

@@ -17,6 +17,7 @@ public static class Thieme
         new("10.1055/s-0033-1338859", "Copper-Catalysed Asymmetric Allylation", "New Ligands", "P. Dubois, A. Martin", "Synthesis 2013; 45(10): 1299-1306", "Bisoxazoline ligands raise the yield of copper allylations."),
         new("10.1055/s-0033-1339001", "Atrial Fibrillation after Cardiac Surgery", "A Cohort Study", "J. Meyer, R. Schulz", "Thorac Cardiovasc Surg 2013; 61(4): 281-287", "One third of patients developed atrial fibrillation after bypass surgery."),
         new("10.1055/s-0033-1339102", "Knee Arthroplasty in the Elderly", "Outcomes at Five Years", "G. Fischer", "Z Orthop Unfall 2013; 151(3): 240-246", "Patients over 80 regained walking ability within six months."),
+        new("10.1055/s-0033-1339215", "Lewis Acid Catalysed [4+2] Cycloadditions", "A Review", "C. Wolf", "Synthesis 2013; 45(11): 1401-1412", "Boron Lewis acids speed up Diels-Alder reactions."),
     ];
 
     public static Response Handle(Request request)

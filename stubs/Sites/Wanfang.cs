@@ -14,13 +14,14 @@ public static class Wanfang
     static readonly string[] authors = { "黄磊", "林芳", "何军", "高敏" };
     static readonly string[] institutes = { "清华大学", "哈尔滨工业大学", "华中科技大学" };
 
-    // 45 papers, 15 a topic
+    // 45 papers, 15 a topic; the last of each topic has no keywords; one more whose title holds a plus sign
     static readonly Paper[] papers = Enumerable.Range(0, 45).Select(i =>
     {
         string title = topics[i / 15] + "在" + fields[i / 5 % 3] + "中的" + aspects[i % 5];
         return new Paper($"kxtb2014{i + 1:D3}", title, $"{topicsEn[i / 15]} study {i + 1}", authors[i % 4] + " " + authors[(i + 1) % 4],
-            institutes[i % 3], "科学通报", $"2014-{i % 12 + 1:D2}-20", $"本文讨论{title}，给出{i + 3}组对比结果。", new[] { topics[i / 15], fields[i / 5 % 3] });
-    }).ToArray();
+            institutes[i % 3], "科学通报", $"2014-{i % 12 + 1:D2}-20", $"本文讨论{title}，给出{i + 3}组对比结果。", i % 15 == 14 ? [] : new[] { topics[i / 15], fields[i / 5 % 3] });
+    }).Append(new Paper("kxtb2014046", "LiFePO4+C复合正极材料的制备", "Preparation of LiFePO4+C composite cathodes", "黄磊 林芳", "清华大学", "科学通报",
+        "2014-06-20", "本文讨论LiFePO4+C复合正极材料的制备。", new[] { "LiFePO4", "正极材料" })).ToArray();
 
     // session id → logged in
     static readonly ConcurrentDictionary<string, bool> sessions = new();
@@ -55,7 +56,7 @@ public static class Wanfang
             var found = papers.Where(p => keyword != "" && p.Title.Contains(keyword)).Skip((int.Parse(request.Query("p") ?? "1") - 1) * 10).Take(10);
             return Response.Html("<html><body><div id=\"content_div\"><div class=\"record-list\">" + string.Concat(found.Select(p =>
                 $"<div class=\"record-item\"><ul><li><a href=\"/D/Periodical_{p.Id}.aspx\" target=\"_blank\">{p.Title}</a></li><li>{p.Author} - {p.Journal}</li>"
-                + $"<li>{p.Summary}<br><p>关键词：{string.Join("&nbsp;&nbsp;&nbsp;", p.Keywords)}</p></li></ul></div>")) + "</div></div></body></html>");
+                + $"<li>{p.Summary}" + (p.Keywords.Length == 0 ? "" : $"<br><p>关键词：{string.Join("&nbsp;&nbsp;&nbsp;", p.Keywords)}</p>") + "</li></ul></div>")) + "</div></div></body></html>");
         }
         if (paper == null)
         {

@@ -18,6 +18,8 @@ public static class Weipu
         new("41339517", "高血压合并糖尿病患者的综合干预", "Comprehensive intervention for hypertension with diabetes", "孙丽;周强", "四川大学华西医院", "华西医学 2012年第7期", "观察综合干预对高血压合并糖尿病患者的效果。", "高血压;糖尿病;干预", "R544.1", null),
         new("41339518", "糖尿病足的护理体会", "Nursing of diabetic foot", "吴芳", "中南大学湘雅医院", "护理学杂志 2010年第2期", "总结糖尿病足患者的护理经验。", "糖尿病足;护理", "R473.5", null),
         new("41339519", "冠心病介入治疗术后随访", "Follow-up after coronary intervention", "郑军", "中国医学科学院阜外医院", "中国介入心脏病学杂志 2011年第4期", "介入治疗术后一年随访结果分析。", "冠心病;介入治疗", "R541.4", null),
+        new("41339520", "H&E染色切片的数字化质量控制", "Quality control of digital H&E slides", "钱红", "复旦大学附属肿瘤医院", "临床与实验病理学杂志 2013年第2期", "评价H&E染色切片数字化扫描的质量控制方法。", "H&E染色;数字病理", "R446.8", null),
+        new("41339521", "HPV感染与宫颈病变的相关性", "HPV infection and cervical lesions", "孙燕", "北京协和医院", "中华妇产科杂志 2012年第6期", "分析HPV感染与宫颈病变的关系。", "HPV;宫颈病变", "R737.33", null),
     ];
 
     const int PageSize = 3;
@@ -46,10 +48,9 @@ public static class Weipu
         Paper paper = papers.FirstOrDefault(p => p.Id == paperId);
         if (paper == null) return Response.NotFound();
         if (request.Path.StartsWith("/download/files/")) return Response.Pdf(Pdf.Make(paper.Title, paper.Abstract));
-        if (request.Path == "/download/exporturl.aspx") return Response.Html($"http://203.0.113.17/download/files/{paper.Id}.pdf");
-        // postUrl hands its cookies over only after the body is sent: DownLoadRecord.aspx knows the session by the posted GUID
-        string session = request.Form("GUID") ?? request.Cookie("ASP.NET_SessionId");
+        string session = request.Cookie("ASP.NET_SessionId");
         if (session == null || !sessions.ContainsKey(session)) return new Response { Status = 403 };
+        if (request.Path == "/download/exporturl.aspx") return Response.Html($"http://203.0.113.17/download/files/{paper.Id}.pdf");
         return request.Path switch
         {
             "/download/downpaper.aspx" => Inputs(("Param", "down"), ("dwNO", "1"), ("WXID", paper.Id), ("GCH", "96387X"), ("FLH", paper.ClassNo),

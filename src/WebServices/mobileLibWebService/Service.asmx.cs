@@ -252,6 +252,13 @@ namespace mobileLibWebService
          [WebMethod]
          public socialNewsDetail getSocialNewsDetail(string url)
          {
+             //只取新浪的新闻页
+             Uri uri;
+             if (url == null || !Uri.TryCreate(url, UriKind.Absolute, out uri) || (uri.Scheme != "http" && uri.Scheme != "https")
+                 || (uri.Host != "sina.cn" && !uri.Host.EndsWith(".sina.cn")))
+             {
+                 throw new ArgumentException("Invalid url.", "url");
+             }
              string Html = clsHtmlOperation.getMethod(url, "", "");
 
              HtmlDocument document = new HtmlDocument();

@@ -20,7 +20,7 @@ namespace mobileLibWebService
         public List<weipuPaper> searchWeipu(string keyword, int page)
         {
             string searchUrl = "http://203.0.113.17/ZK/search.aspx";
-            string postData = "E=%28Keyword_C%3D" + keyword + "%2BTitle_C%3D" + keyword + "%29&M=&P=" + page + "&CP=1&CC=20&LC=0&H=%E9%A2%98%E5%90%8D%E6%88%96%E5%85%B3%E9%94%AE%E8%AF%8D%3D" + keyword + "+%E4%B8%8E+%E8%8C%83%E5%9B%B4%3D%E5%85%A8%E9%83%A8%E6%9C%9F%E5%88%8A&Entry=M&S=1&SJ=0&from=ZK&ZJ=&GC=&Type=&strChkRecord=&ChkRecordCount=0";
+            string postData = "E=%28Keyword_C%3D" + HttpUtility.UrlEncode(keyword) + "%2BTitle_C%3D" + HttpUtility.UrlEncode(keyword) + "%29&M=&P=" + page + "&CP=1&CC=20&LC=0&H=%E9%A2%98%E5%90%8D%E6%88%96%E5%85%B3%E9%94%AE%E8%AF%8D%3D" + HttpUtility.UrlEncode(keyword) + "+%E4%B8%8E+%E8%8C%83%E5%9B%B4%3D%E5%85%A8%E9%83%A8%E6%9C%9F%E5%88%8A&Entry=M&S=1&SJ=0&from=ZK&ZJ=&GC=&Type=&strChkRecord=&ChkRecordCount=0";
             string pageHtml = clsHtmlOperation.postMethod(postData, searchUrl,  "");
             //process current page html
             HtmlDocument htmlDoc = new HtmlDocument();

@@ -38,7 +38,7 @@ namespace mobileLibWebService
 
             //url
             string url = "http://10.90.0.14/fmjsweb/ck_brower.asp";
-            string postStr = "GoName=top_free&Post_HText=" + "%E6%A0%87%E9%A2%98%3D" + keyword + "" + "&post_field=TI&post_words=" + "" + keyword + "" + "&post_aconv=on&post_byear=1000&post_eyear=3000&post_atype=1";
+            string postStr = "GoName=top_free&Post_HText=" + "%E6%A0%87%E9%A2%98%3D" + HttpUtility.UrlEncode(keyword) + "" + "&post_field=TI&post_words=" + "" + HttpUtility.UrlEncode(keyword) + "" + "&post_aconv=on&post_byear=1000&post_eyear=3000&post_atype=1";
 
             //cookie
             string newCookie = getLoginCookie();
