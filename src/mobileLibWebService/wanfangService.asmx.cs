@@ -69,15 +69,18 @@ namespace mobileLibWebService
                     paper.link = clsHtmlOperation.ExtractHrefFromNode(node, "li/a");
 
                     //提取摘要和关键词
-                    paper.summary = node.SelectSingleNode("li[3]") == null ? "" : node.SelectSingleNode("li[3]").InnerHtml;
+                    HtmlNode summaryNode = node.SelectSingleNode("li[3]");
+                    paper.summary = summaryNode == null ? "" : summaryNode.InnerHtml;
 
-                    if (paper.summary.IndexOf("<br>") >= 0)
+                    int brIndex = paper.summary.IndexOf("<br>");
+                    if (brIndex >= 0)
                     {
-                        paper.summary = paper.summary.Remove(paper.summary.IndexOf("<br>"));
+                        paper.summary = paper.summary.Remove(brIndex);
                     }
                     paper.summary = clsHtmlOperation.StripHTML(paper.summary);
 
-                    paper.keyword = node.SelectSingleNode("li[3]/p") == null ? "" : node.SelectSingleNode("li[3]/p").InnerText;
+                    HtmlNode keywordNode = node.SelectSingleNode("li[3]/p");
+                    paper.keyword = keywordNode == null ? "" : keywordNode.InnerText;
                     paper.keyword = paper.keyword.Replace("关键词：", "");
                     paper.keyword = paper.keyword.Replace("&nbsp;&nbsp;&nbsp;", ",");
 

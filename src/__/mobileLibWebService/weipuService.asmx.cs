@@ -157,15 +157,7 @@ namespace mobileLibWebService
 
         private static string buildSiteUrl(string path)
         {
-            string full = "http://203.0.113.17" + path;
-            Uri uri;
-            if (path == null || !path.StartsWith("/")
-                || !Uri.TryCreate(full, UriKind.Absolute, out uri)
-                || uri.Host != "203.0.113.17" || !uri.IsDefaultPort)
-            {
-                throw new ArgumentException("Invalid path.", "path");
-            }
-            return full;
+            return clsHtmlOperation.buildSiteUrl("http://203.0.113.17", path);
         }
 
     }
