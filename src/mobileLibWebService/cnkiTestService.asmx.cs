@@ -18,12 +18,12 @@ namespace mobileLibWebService
         [WebMethod]
         public System.Collections.Generic.List<Entity.cnkiDoc> searchCnkiList(string keyword)
         {
-            System.Collections.Generic.List<Entity.cnkiDoc> source = new System.Collections.Generic.List<Entity.cnkiDoc>();
+            System.Collections.Generic.List<Entity.cnkiDoc> docs = new System.Collections.Generic.List<Entity.cnkiDoc>();
             string cookieStr = this.getCookieStr(keyword);
-            string text = "http://epub.cnki.net/kns/brief/brief.aspx?pagename=ASP.brief_default_result_aspx&dbPrefix=CJFQ&dbCatalog=%e4%b8%ad%e5%9b%bd%e5%ad%a6%e6%9c%af%e6%96%87%e7%8c%ae%e7%bd%91%e7%bb%9c%e5%87%ba%e7%89%88%e6%80%bb%e5%ba%93&ConfigFile=SCDBINDEX.xml&research=off&t=1368156407002&keyValue=" + System.Web.HttpUtility.UrlEncode(keyword) + "&S=1";
-            string text2 = clsHtmlOperation.getMethod(text, cookieStr, "");
+            string url = "http://epub.cnki.net/kns/brief/brief.aspx?pagename=ASP.brief_default_result_aspx&dbPrefix=CJFQ&dbCatalog=%e4%b8%ad%e5%9b%bd%e5%ad%a6%e6%9c%af%e6%96%87%e7%8c%ae%e7%bd%91%e7%bb%9c%e5%87%ba%e7%89%88%e6%80%bb%e5%ba%93&ConfigFile=SCDBINDEX.xml&research=off&t=1368156407002&keyValue=" + System.Web.HttpUtility.UrlEncode(keyword) + "&S=1";
+            string html = clsHtmlOperation.getMethod(url, cookieStr, "");
             HtmlDocument htmlDocument = new HtmlDocument();
-            htmlDocument.LoadHtml(text2);
+            htmlDocument.LoadHtml(html);
             HtmlNodeCollection htmlNodeCollection = htmlDocument.DocumentNode.SelectNodes("//table[@class=\"GridTableContent\"]/tr");
             if (htmlNodeCollection != null)
             {
@@ -40,23 +40,23 @@ namespace mobileLibWebService
                     cnkiDoc.source = clsHtmlOperation.StripHTML(current.ChildNodes[6].InnerText.Trim());
                     cnkiDoc.pubdate = current.ChildNodes[8].InnerText.Trim();
                     cnkiDoc.count = current.ChildNodes[10].InnerText.Trim();
-                    source.Add(cnkiDoc);
+                    docs.Add(cnkiDoc);
                 }
             }
-            return source;
+            return docs;
         }      
         [WebMethod]
         public System.Collections.Generic.List<Entity.cnkiDoc> searchMoreCnkiList(string keyword, int page)
         {
-            System.Collections.Generic.List<Entity.cnkiDoc> source = new System.Collections.Generic.List<Entity.cnkiDoc>();
-            string text = this.getCookieStr(keyword);
-            text += "; RsPerPage=20";
-            string text2 = "http://epub.cnki.net/kns/brief/brief.aspx?pagename=ASP.brief_default_result_aspx&dbPrefix=CJFQ&dbCatalog=%e4%b8%ad%e5%9b%bd%e5%ad%a6%e6%9c%af%e6%96%87%e7%8c%ae%e7%bd%91%e7%bb%9c%e5%87%ba%e7%89%88%e6%80%bb%e5%ba%93&ConfigFile=SCDBINDEX.xml&research=off&t=1368156407002&keyValue=" + System.Web.HttpUtility.UrlEncode(keyword) + "&S=1";
-            clsHtmlOperation.getMethod(text2, text, "");
+            System.Collections.Generic.List<Entity.cnkiDoc> docs = new System.Collections.Generic.List<Entity.cnkiDoc>();
+            string cookieStr = this.getCookieStr(keyword);
+            cookieStr += "; RsPerPage=20";
+            string url = "http://epub.cnki.net/kns/brief/brief.aspx?pagename=ASP.brief_default_result_aspx&dbPrefix=CJFQ&dbCatalog=%e4%b8%ad%e5%9b%bd%e5%ad%a6%e6%9c%af%e6%96%87%e7%8c%ae%e7%bd%91%e7%bb%9c%e5%87%ba%e7%89%88%e6%80%bb%e5%ba%93&ConfigFile=SCDBINDEX.xml&research=off&t=1368156407002&keyValue=" + System.Web.HttpUtility.UrlEncode(keyword) + "&S=1";
+            clsHtmlOperation.getMethod(url, cookieStr, "");
             string linkURL = "http://epub.cnki.net/kns/brief/brief.aspx?curpage=" + page + "&RecordsPerPage=20&QueryID=0&ID=&turnpage=1&tpagemode=L&dbPrefix=CJFQ&Fields=&DisplayMode=listmode&PageName=ASP.brief_default_result_aspx#J_ORDER";
-            string text3 = clsHtmlOperation.getMethod(linkURL, text, "");
+            string html = clsHtmlOperation.getMethod(linkURL, cookieStr, "");
             HtmlDocument htmlDocument = new HtmlDocument();
-            htmlDocument.LoadHtml(text3);
+            htmlDocument.LoadHtml(html);
             HtmlNodeCollection htmlNodeCollection = htmlDocument.DocumentNode.SelectNodes("//table[@class=\"GridTableContent\"]/tr");
             if (htmlNodeCollection != null)
             {
@@ -73,10 +73,10 @@ namespace mobileLibWebService
                     cnkiDoc.source = clsHtmlOperation.ExtractStr(current.ChildNodes[6].InnerText.Trim(), "return \"", "\"");
                     cnkiDoc.pubdate = current.ChildNodes[8].InnerText.Trim();
                     cnkiDoc.count = current.ChildNodes[10].InnerText.Trim();
-                    source.Add(cnkiDoc);
+                    docs.Add(cnkiDoc);
                 }
             }
-            return source;
+            return docs;
         }
 
         public string getCookieStr(string keyword)
@@ -90,22 +90,22 @@ namespace mobileLibWebService
         {
             url = "http://epub.cnki.net/kns" + url;
             Entity.cnkiDetail cnkiDetail = new Entity.cnkiDetail();
-            string text = clsHtmlOperation.getMethod(url, "", "http://epub.cnki.net/kns/brief/default_result.aspx");
-            text = System.Web.HttpUtility.HtmlDecode(text);
+            string html = clsHtmlOperation.getMethod(url, "", DP_cnkiPostDeResult.url_defaultResult);
+            html = System.Web.HttpUtility.HtmlDecode(html);
             HtmlDocument htmlDocument = new HtmlDocument();
-            htmlDocument.LoadHtml(text);
+            htmlDocument.LoadHtml(html);
             HtmlNode documentNode = htmlDocument.DocumentNode;
-            HtmlNode htmlNode = documentNode.SelectSingleNode("//div[@id=\"QK_nav\"]/ul/li[2]/a");
-            if (htmlNode != null)
+            HtmlNode linkNode = documentNode.SelectSingleNode("//div[@id=\"QK_nav\"]/ul/li[2]/a");
+            if (linkNode != null)
             {
-                cnkiDetail.downLink = htmlNode.Attributes[1].Value.ToString();
+                cnkiDetail.downLink = linkNode.Attributes[1].Value.ToString();
                 cnkiDetail.downLink = cnkiDetail.downLink.Substring(cnkiDetail.downLink.IndexOf("../") + 3);
             }
             cnkiDetail.chTitle = documentNode.SelectSingleNode("//span[@id=\"chTitle\"]").InnerText.Trim();
-            HtmlNode htmlNode2 = documentNode.SelectSingleNode("//span[@id=\"enTitle\"]");
-            if (htmlNode2 != null)
+            HtmlNode enTitleNode = documentNode.SelectSingleNode("//span[@id=\"enTitle\"]");
+            if (enTitleNode != null)
             {
-                cnkiDetail.enTitle = htmlNode2.InnerText;
+                cnkiDetail.enTitle = enTitleNode.InnerText;
             }
             cnkiDetail.author = documentNode.SelectSingleNode("//div[@id=\"content\"]/div[1]/div[3]/div[2]/p[1]").InnerText.Trim();
             cnkiDetail.author = cnkiDetail.author.Replace("\u3010作者\u3011", "").Trim();
@@ -121,10 +121,10 @@ namespace mobileLibWebService
         public string getTextFromLink(string detailUrl)
         {
             string fileNameFromLink = this.getFileNameFromLink(detailUrl);
-            PDDocument pDDocument = PDDocument.load(Server.MapPath("/data/cnki/" + fileNameFromLink));
-            PDFTextStripper pDFTextStripper = new PDFTextStripper();
-            string text = pDFTextStripper.getText(pDDocument);
-            pDDocument.close();
+            PDDocument doc = PDDocument.load(Server.MapPath("/data/cnki/" + fileNameFromLink));
+            PDFTextStripper stripper = new PDFTextStripper();
+            string text = stripper.getText(doc);
+            doc.close();
             return text;
         }      
         [WebMethod]
@@ -136,10 +136,10 @@ namespace mobileLibWebService
 
         public string getFileNameFromLink(string detailUrl)
         {
-            string text = this.getLocalCopy(detailUrl);
-            if (text == null)
+            string fileName = this.getLocalCopy(detailUrl);
+            if (fileName == null)
             {
-                text = this.downFile(detailUrl);
+                fileName = this.downFile(detailUrl);
                 SqlConnection sqlConn = SqlServerHelper.GetConnection();
                 Entity.cnkiDetail cnkiDetail = this.getCnkiDetail(detailUrl);
                 SqlServerHelper.ExecuteNonQuery(sqlConn, System.Data.CommandType.Text, "insert into [db_Cnki] ( nvcPaperTitle, nvcAuthor, nvcInstitute, nvcLink, nvcFileName, dtmDownloadTime) values  (@nvcPaperTitle, @nvcAuthor, @nvcInstitute, @nvcLink, @nvcFileName, @dtmDownloadTime )", new SqlParameter[]
@@ -148,33 +148,33 @@ namespace mobileLibWebService
 					SqlServerHelper.CreateInputParameter("@nvcAuthor", System.Data.SqlDbType.NVarChar, 50, cnkiDetail.author),
 					SqlServerHelper.CreateInputParameter("@nvcInstitute", System.Data.SqlDbType.NVarChar, 200, cnkiDetail.institute),
 					SqlServerHelper.CreateInputParameter("@nvcLink", System.Data.SqlDbType.NVarChar, 200, detailUrl),
-					SqlServerHelper.CreateInputParameter("@nvcFileName", System.Data.SqlDbType.NVarChar, 100, text),
+					SqlServerHelper.CreateInputParameter("@nvcFileName", System.Data.SqlDbType.NVarChar, 100, fileName),
 					SqlServerHelper.CreateInputParameter("@dtmDownloadTime", System.Data.SqlDbType.DateTime, System.DateTime.Now)
 				});
             }
-            return text;
+            return fileName;
         }
         [WebMethod]
         public string downFile(string detailUrl)
         {
-            string text = "http://epub.cnki.net/kns" + detailUrl;
+            string url = "http://epub.cnki.net/kns" + detailUrl;
             System.Net.CookieContainer cookies = new System.Net.CookieContainer();
-            string url = clsHtmlOperation.getUrl(text, ref cookies, true, "http://epub.cnki.net/kns/brief/default_result.aspx", "");
-            url = System.Web.HttpUtility.HtmlDecode(url);
+            string html = clsHtmlOperation.getUrl(url, ref cookies, true, DP_cnkiPostDeResult.url_defaultResult, "");
+            html = System.Web.HttpUtility.HtmlDecode(html);
             HtmlDocument htmlDocument = new HtmlDocument();
-            htmlDocument.LoadHtml(url);
+            htmlDocument.LoadHtml(html);
             HtmlNode documentNode = htmlDocument.DocumentNode;
-            string text2 = documentNode.SelectSingleNode("//div[@id=\"QK_nav\"]/ul/li[2]/a").Attributes[1].Value.ToString();
-            string text3 = documentNode.SelectSingleNode("//span[@id=\"chTitle\"]").InnerText.Trim();
-            text2 = text2.Substring(text2.IndexOf("../") + 3).Trim();
-            text2 = "http://www.cnki.net/KCMS/" + text2;
-            url = clsHtmlOperation.postUrl(text2, "username=&password=&iplogin=", ref cookies, false, "http://epub.cnki.net/kns/brief/default_result.aspx");
-            string forwardingUrl = clsHtmlOperation.getForwardingUrl(url);
-            url = clsHtmlOperation.getUrl(forwardingUrl, ref cookies, false, "", "");
-            text2 = clsHtmlOperation.getForwardingUrl(url);
-            url = clsHtmlOperation.getUrl(text2, ref cookies, false, forwardingUrl, "");
-            text2 = clsHtmlOperation.getForwardingUrl(url);
-            return clsHtmlOperation.downFile(text2, Server.MapPath("/data/cnki/"), text3 + ".pdf", ref cookies);
+            string link = documentNode.SelectSingleNode("//div[@id=\"QK_nav\"]/ul/li[2]/a").Attributes[1].Value.ToString();
+            string title = documentNode.SelectSingleNode("//span[@id=\"chTitle\"]").InnerText.Trim();
+            link = link.Substring(link.IndexOf("../") + 3).Trim();
+            link = "http://www.cnki.net/KCMS/" + link;
+            html = clsHtmlOperation.postUrl(link, "username=&password=&iplogin=", ref cookies, false, DP_cnkiPostDeResult.url_defaultResult);
+            string forwardingUrl = clsHtmlOperation.getForwardingUrl(html);
+            html = clsHtmlOperation.getUrl(forwardingUrl, ref cookies, false, "", "");
+            link = clsHtmlOperation.getForwardingUrl(html);
+            html = clsHtmlOperation.getUrl(link, ref cookies, false, forwardingUrl, "");
+            link = clsHtmlOperation.getForwardingUrl(html);
+            return clsHtmlOperation.downFile(link, Server.MapPath("/data/cnki/"), title + ".pdf", ref cookies);
         }
         public string getLocalCopy(string detailUrl)
         {
