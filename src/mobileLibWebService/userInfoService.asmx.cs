@@ -22,13 +22,13 @@ namespace mobileLibWebService
         [WebMethod]
         public Entity.userInfo userinfo(string userCode, string passWord)
         {
-            string strCookie = clsHtmlOperation.getMethod("http://10.100.101.10:8080/reader/login.php");
+            string strCookie = clsHtmlOperation.getMethod(DP_userInfo.url_mainPage);
             Entity.userInfo userInfo = new Entity.userInfo();
             userInfo.userCode = userCode;
             userInfo.passWord = passWord;
             clsHtmlOperation.postMethod(DP_userInfo.loginPostStr(userInfo), 
-                "http://10.100.101.10:8080/reader/redr_verify.php", strCookie);
-            string html = clsHtmlOperation.getMethod("http://10.100.101.10:8080/reader/redr_info.php",strCookie,"");
+                DP_userInfo.url_login, strCookie);
+            string html = clsHtmlOperation.getMethod(DP_userInfo.url_userInfo,strCookie,"");
             HtmlDocument doc = new HtmlDocument();
             doc.LoadHtml(html);
             HtmlNodeCollection pros = doc.DocumentNode.SelectNodes(@"//span[@class=""bluetext""]");
