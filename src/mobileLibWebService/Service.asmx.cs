@@ -81,7 +81,6 @@ namespace mobileLibWebService
              myRequest = (HttpWebRequest)WebRequest.Create(uri);
              myRequest.KeepAlive = true;
              myRequest.Method = "GET";
-             myRequest.KeepAlive = true;
              myRequest.CookieContainer = myCookie;
              myRequest.AllowAutoRedirect = false;
              myResponse = (HttpWebResponse)myRequest.GetResponse();
@@ -119,7 +118,6 @@ namespace mobileLibWebService
              myRequest = (HttpWebRequest)WebRequest.Create(uri);
              myRequest.KeepAlive = true;
              myRequest.Method = "GET";
-             myRequest.KeepAlive = true;
              myRequest.CookieContainer = myCookie;
              myRequest.AllowAutoRedirect = false;
              myResponse = (HttpWebResponse)myRequest.GetResponse();
@@ -156,7 +154,6 @@ namespace mobileLibWebService
              myRequest = (HttpWebRequest)WebRequest.Create(uri);
              myRequest.KeepAlive = true;
              myRequest.Method = "GET";
-             myRequest.KeepAlive = true;
              myRequest.CookieContainer = myCookie;
              myRequest.AllowAutoRedirect = false;
              myResponse = (HttpWebResponse)myRequest.GetResponse();
@@ -196,7 +193,6 @@ namespace mobileLibWebService
              myRequest = (HttpWebRequest)WebRequest.Create(uri);
              myRequest.KeepAlive = true;
              myRequest.Method = "GET";
-             myRequest.KeepAlive = true;
              myRequest.CookieContainer = myCookie;
              myRequest.AllowAutoRedirect = false;
              myResponse = (HttpWebResponse)myRequest.GetResponse();
@@ -231,7 +227,7 @@ namespace mobileLibWebService
              HtmlDocument document = new HtmlDocument();
              document.LoadHtml(Html);
              HtmlNodeCollection nodes = document.DocumentNode.SelectNodes("//div[@data-sudaclick=\"block_news\"]/div/dl");  
-             if ((null != nodes))
+             if (null != nodes)
              {
                  foreach (HtmlNode node in nodes)
                  {

@@ -29,8 +29,7 @@ namespace mobileLibWebService
         [WebMethod]
         public string searchBookList()
         {
-            string strCookie = "9a8c";
-            return strCookie;
+            return "9a8c";
         }
         #endregion
 
