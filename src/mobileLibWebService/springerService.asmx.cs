@@ -58,21 +58,21 @@ namespace mobileLibWebService
             HtmlDocument doc = new HtmlDocument();
             doc.LoadHtml(html);
 
-            HtmlNode doc2 = doc.DocumentNode;
+            HtmlNode documentNode = doc.DocumentNode;
             springerDetail detail = new springerDetail();
 
-            detail.title = doc2.SelectSingleNode(@"//dd[@id=""abstract-about-title""]").InnerText;
-            detail.author = doc2.SelectSingleNode(@"//dd/ul[@class=""authors""]").InnerText;
-            HtmlNode temp = doc2.SelectSingleNode(@"//dd[@id=""abstract-about-keywords""]");
-            if (temp != null)
+            detail.title = documentNode.SelectSingleNode(@"//dd[@id=""abstract-about-title""]").InnerText;
+            detail.author = documentNode.SelectSingleNode(@"//dd/ul[@class=""authors""]").InnerText;
+            HtmlNode keywordNode = documentNode.SelectSingleNode(@"//dd[@id=""abstract-about-keywords""]");
+            if (keywordNode != null)
             {
-                detail.keyword = temp.InnerText;
+                detail.keyword = keywordNode.InnerText;
             }
-            detail.journal = doc2.SelectSingleNode(@"//*[@id=""abstract-about-publication""]").InnerText;
-            detail.journal = detail.journal + " " + doc2.SelectSingleNode(@"//*[@id=""abstract-about-issue""]").InnerText;
-            detail.coverdate = doc2.SelectSingleNode(@"//dd[@id=""abstract-about-cover-date""]").InnerText;
-            detail.doi = doc2.SelectSingleNode(@"//dd[@id=""abstract-about-doi""]").InnerText;
-            detail.summary = doc2.SelectSingleNode(@"//div[@class=""abstract-content formatted""]").InnerText;
+            detail.journal = documentNode.SelectSingleNode(@"//*[@id=""abstract-about-publication""]").InnerText;
+            detail.journal = detail.journal + " " + documentNode.SelectSingleNode(@"//*[@id=""abstract-about-issue""]").InnerText;
+            detail.coverdate = documentNode.SelectSingleNode(@"//dd[@id=""abstract-about-cover-date""]").InnerText;
+            detail.doi = documentNode.SelectSingleNode(@"//dd[@id=""abstract-about-doi""]").InnerText;
+            detail.summary = documentNode.SelectSingleNode(@"//div[@class=""abstract-content formatted""]").InnerText;
 
             return detail;
 

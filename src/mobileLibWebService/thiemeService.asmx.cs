@@ -59,10 +59,9 @@ namespace mobileLibWebService
         [WebMethod]
         public thiemeJournalDetail getThiemeJournal(string link)
         {
-            string url1 = "https://www.thieme-connect.com";
-            string url2 = clsHtmlOperation.buildSiteUrl(url1, link);
+            string url = clsHtmlOperation.buildSiteUrl("https://www.thieme-connect.com", link);
 
-            string html = clsHtmlOperation.getMethodDecode(url2, "");
+            string html = clsHtmlOperation.getMethodDecode(url, "");
 
             html = HttpUtility.HtmlDecode(html);
             HtmlDocument doc = new HtmlDocument();
@@ -73,7 +72,6 @@ namespace mobileLibWebService
             thiemeJournalDetail detail = new thiemeJournalDetail();
             detail.title = node.SelectSingleNode("h1").InnerText; 
             detail.doi = node.SelectSingleNode(@"div[@class=""doi""]").InnerText;
-            node.SelectSingleNode(@"span[@class=""authors""]");
             detail.author = node.SelectSingleNode(@"span[2]").InnerText;
             detail.summary = node.SelectSingleNode(@"//section[@id=""abstract""]").InnerText;
             return detail;

@@ -103,9 +103,9 @@ namespace mobileLibWebService
             HtmlDocument doc = new HtmlDocument();
             doc.LoadHtml(html);
 
-            HtmlNode doc2 = doc.DocumentNode;
+            HtmlNode documentNode = doc.DocumentNode;
 
-            HtmlNode node = doc2.SelectSingleNode("//div[@id=\"detail_leftcontent\"]/div");
+            HtmlNode node = documentNode.SelectSingleNode("//div[@id=\"detail_leftcontent\"]/div");
 
             detail.chTitle = clsHtmlOperation.ExtractTextFromNode(node, "h1", true, false, false);
             detail.enTitle = clsHtmlOperation.ExtractTextFromNode(node, "h2", true, false, false);

@@ -140,18 +140,18 @@ namespace mobileLibWebService
 
             pageurl = clsHtmlOperation.postUrl("http://203.0.113.17/filehandle/DownLoadRecord.aspx", postdata, ref cookie, false, fileurlStr);
             htmlDoc.LoadHtml(pageurl);
-            string[] paras1 = new string[] { "pszNo", "FLH", "QWURL", "Writer", "Keyword", "Type", "VOL", "DZSJ", "UserID", "URL", "TM" };
-            string postdata1 = "";
-            for (int i = 0; i < paras1.Length; i++)
+            string[] exportParas = new string[] { "pszNo", "FLH", "QWURL", "Writer", "Keyword", "Type", "VOL", "DZSJ", "UserID", "URL", "TM" };
+            string exportPostdata = "";
+            for (int i = 0; i < exportParas.Length; i++)
             {
-                HtmlNode input = htmlDoc.DocumentNode.SelectSingleNode("//input[@name=\"" + paras1[i] + "\"]");
-                postdata1 += paras1[i] + "=" + clsHtmlOperation.UrlEncode(input.Attributes["value"].Value.ToString());
-                if (i < paras1.Length - 1)
+                HtmlNode input = htmlDoc.DocumentNode.SelectSingleNode("//input[@name=\"" + exportParas[i] + "\"]");
+                exportPostdata += exportParas[i] + "=" + clsHtmlOperation.UrlEncode(input.Attributes["value"].Value.ToString());
+                if (i < exportParas.Length - 1)
                 {
-                    postdata1 += "&";
+                    exportPostdata += "&";
                 }
             }
-            pageurl = clsHtmlOperation.postUrl("http://203.0.113.17/download/exporturl.aspx", postdata1, ref cookie, false, "http://203.0.113.17/filehandle/DownLoadRecord.aspx");
+            pageurl = clsHtmlOperation.postUrl("http://203.0.113.17/download/exporturl.aspx", exportPostdata, ref cookie, false, "http://203.0.113.17/filehandle/DownLoadRecord.aspx");
             return pageurl;
         }
 
