@@ -55,7 +55,6 @@ namespace mobileLibWebService
             stream.Close();
             HttpWebResponse ResPonse =(HttpWebResponse)ohttp.GetResponse();
             ResPonse.Cookies = ohttp.CookieContainer.GetCookies(ohttp.RequestUri);
-            CookieCollection oCookies = ResPonse.Cookies;
             strArray[0] = ohttp.CookieContainer.GetCookieHeader(ohttp.RequestUri);
             StreamReader sr = new StreamReader(ResPonse.GetResponseStream(), Encoding.UTF8);
 			strArray[1] = sr.ReadToEnd();
@@ -117,7 +116,7 @@ namespace mobileLibWebService
         {
             HttpWebRequest Request = (HttpWebRequest)WebRequest.Create(linkURL);
             Request.CookieContainer = new CookieContainer();
-            Stream strem = ((HttpWebResponse)Request.GetResponse()).GetResponseStream();
+            Stream strem = Request.GetResponse().GetResponseStream();
             string cookieStr = Request.CookieContainer.GetCookieHeader(Request.RequestUri);
             strem.Close();
             return cookieStr;
@@ -131,7 +130,7 @@ namespace mobileLibWebService
 			Request.Headers.Add("Cookie:" + cookieStr);
 			Request.KeepAlive = true;
 			Request.CookieContainer = new CookieContainer();
-			Stream strem = ((HttpWebResponse)Request.GetResponse()).GetResponseStream();
+			Stream strem = Request.GetResponse().GetResponseStream();
 			string cookieStr1 = Request.CookieContainer.GetCookieHeader(Request.RequestUri);
 			strem.Close();
 			return cookieStr1;
@@ -368,7 +367,6 @@ namespace mobileLibWebService
                 Request.UserAgent = UA;
             }
             HttpWebResponse Response = (HttpWebResponse)Request.GetResponse();
-            string cookieStr = Request.CookieContainer.GetCookieHeader(Request.RequestUri);
             StreamReader sr = new StreamReader(Response.GetResponseStream());
             string result = sr.ReadToEnd();
             Response.Close();
@@ -391,8 +389,6 @@ namespace mobileLibWebService
                 Request.UserAgent = UA;
             }
             HttpWebResponse Response = (HttpWebResponse)Request.GetResponse();
-            string cookieStr = Request.CookieContainer.GetCookieHeader(Request.RequestUri);
-            StreamReader sr = new StreamReader(Response.GetResponseStream());
             Response.Close();
             return Response.Headers["Location"];
         }
@@ -417,7 +413,6 @@ namespace mobileLibWebService
                 stream.Write(bytes, 0, bytes.Length);
             }
             HttpWebResponse ResPonse = (HttpWebResponse)Request.GetResponse();
-            string cookieStr = Request.CookieContainer.GetCookieHeader(Request.RequestUri);
             StreamReader sr = new StreamReader(ResPonse.GetResponseStream());
             string result = sr.ReadToEnd();
             ResPonse.Close();
@@ -483,11 +478,8 @@ namespace mobileLibWebService
         public static string UrlEncode(string str)
         {
             StringBuilder result = new StringBuilder();
-            char ch;
-
-            foreach (char item in str)
+            foreach (char ch in str)
             {
-                ch = item;
                 if (HttpUtility.UrlEncode(ch.ToString()).Length > 1)
                 {
                     result.Append(HttpUtility.UrlEncode(ch.ToString()).ToUpper());
@@ -607,8 +599,6 @@ namespace mobileLibWebService
         protected override WebResponse GetWebResponse(WebRequest request)
         {
             WebResponse response = base.GetWebResponse(request);
-            String setCookieHeader = response.Headers[HttpResponseHeader.SetCookie];
-
             return response;
         }
     }
