@@ -34,11 +34,11 @@ namespace mobileLibWebService
         public List<fmjsJournal> searchFmjs(string keyword)
         {
             //结果
-            List<fmjsJournal> lis = new List<fmjsJournal>();
+            List<fmjsJournal> journals = new List<fmjsJournal>();
 
             //url
             string url = "http://10.90.0.14/fmjsweb/ck_brower.asp";
-            string postStr = "GoName=top_free&Post_HText=" + "%E6%A0%87%E9%A2%98%3D" + HttpUtility.UrlEncode(keyword) + "" + "&post_field=TI&post_words=" + "" + HttpUtility.UrlEncode(keyword) + "" + "&post_aconv=on&post_byear=1000&post_eyear=3000&post_atype=1";
+            string postStr = "GoName=top_free&Post_HText=%E6%A0%87%E9%A2%98%3D" + HttpUtility.UrlEncode(keyword) + "&post_field=TI&post_words=" + HttpUtility.UrlEncode(keyword) + "&post_aconv=on&post_byear=1000&post_eyear=3000&post_atype=1";
 
             //cookie
             string newCookie = getLoginCookie();
@@ -68,12 +68,12 @@ namespace mobileLibWebService
                     string hf = node.SelectSingleNode("td[2]/table/tr[5]/td[2]/a").Attributes["hf"].Value.ToString();
                     string pid = node.SelectSingleNode("td[2]/table/tr[5]/td[2]/a").Attributes["pid"].Value.ToString();
                     journal.id = "hw=" + hw + "&hf=" + hf + "&pid=" + pid;
-                    lis.Add(journal);
+                    journals.Add(journal);
                 }
             }
             //返回结果
 
-            return lis;
+            return journals;
         }
 
 
@@ -91,11 +91,8 @@ namespace mobileLibWebService
             //url
             string url = "http://10.90.0.14/fmjsweb/data/lan_details.asp?random0.8831345981453869";
 
-            //post值
-            string postStr = id;
-
             //返回值
-            string searchResult = clsHtmlOperation.postMethod(url, postStr);
+            string searchResult = clsHtmlOperation.postMethod(url, id);
 
             //加载html
             HtmlDocument doc = new HtmlDocument();

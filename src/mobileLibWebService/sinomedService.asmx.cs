@@ -30,7 +30,6 @@ namespace mobileLibWebService
         {
             string url = "http://www.sinomed.ac.cn/crossSearch.do?change=true&searchword=" + HttpUtility.UrlEncode(keyword) +
             "&x=20&y=7&dbs=zh&dbs=kp&dbs=lw&dbs=en&dbs=wj&dbs=hy";
-            CookieContainer ck = new CookieContainer();
             HttpWebRequest req = (HttpWebRequest)HttpWebRequest.Create(url);
             req.CookieContainer = new CookieContainer();
             req.GetResponse().Close();
@@ -161,11 +160,10 @@ namespace mobileLibWebService
         public string downFile(string downId)
         {
             string url = "http://www.sinomed.ac.cn/zh/relatedLink.do?method=pdfLink";
-            string postPara = downId;
             string title = clsHtmlOperation.ExtractStr(downId, "ti=", "&");
             title = HttpUtility.UrlDecode(title);
             string cookie = getCookie("brain");
-            string relhtml = clsHtmlOperation.postMethod(postPara, url, cookie);
+            string relhtml = clsHtmlOperation.postMethod(downId, url, cookie);
             HtmlDocument relDoc = new HtmlDocument();
             relDoc.LoadHtml(relhtml);
 
