@@ -233,7 +233,7 @@ namespace mobileLibWebService
                  {
                      
                      socialNews news = new socialNews();
-                     news.link = node.SelectSingleNode("dd/a").Attributes[0].Value.ToString();
+                     news.link = node.SelectSingleNode("dd/a").Attributes[0].Value;
                      news.link=WebUtility.HtmlDecode(news.link);
                      news.title = node.SelectSingleNode("dd").InnerText;
                      news.time = node.SelectSingleNode("dt").InnerText;

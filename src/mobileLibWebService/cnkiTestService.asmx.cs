@@ -34,7 +34,7 @@ namespace mobileLibWebService
                     cnkiDoc.title = current.ChildNodes[2].ChildNodes[1].InnerText.Trim();
                     cnkiDoc.title = clsHtmlOperation.ExtractStr(cnkiDoc.title, "ReplaceJiankuohao('", "')");
                     cnkiDoc.title = clsHtmlOperation.StripHTML(cnkiDoc.title);
-                    cnkiDoc.href = current.ChildNodes[2].ChildNodes[1].Attributes[1].Value.ToString();
+                    cnkiDoc.href = current.ChildNodes[2].ChildNodes[1].Attributes[1].Value;
                     cnkiDoc.href = cnkiDoc.href.Substring(4);
                     cnkiDoc.author = clsHtmlOperation.StripHTML(current.ChildNodes[4].InnerText.Trim());
                     cnkiDoc.source = clsHtmlOperation.StripHTML(current.ChildNodes[6].InnerText.Trim());
@@ -67,7 +67,7 @@ namespace mobileLibWebService
                     cnkiDoc.title = current.ChildNodes[2].ChildNodes[1].InnerText.Trim();
                     cnkiDoc.title = clsHtmlOperation.ExtractStr(cnkiDoc.title, "ReplaceJiankuohao('", "')");
                     cnkiDoc.title = clsHtmlOperation.StripHTML(cnkiDoc.title);
-                    cnkiDoc.href = current.ChildNodes[2].ChildNodes[1].Attributes[1].Value.ToString();
+                    cnkiDoc.href = current.ChildNodes[2].ChildNodes[1].Attributes[1].Value;
                     cnkiDoc.href = cnkiDoc.href.Substring(4);
                     cnkiDoc.author = clsHtmlOperation.ExtractStr(current.ChildNodes[4].InnerText.Trim(), "return \"", "\"");
                     cnkiDoc.source = clsHtmlOperation.ExtractStr(current.ChildNodes[6].InnerText.Trim(), "return \"", "\"");
@@ -98,7 +98,7 @@ namespace mobileLibWebService
             HtmlNode linkNode = documentNode.SelectSingleNode("//div[@id=\"QK_nav\"]/ul/li[2]/a");
             if (linkNode != null)
             {
-                cnkiDetail.downLink = linkNode.Attributes[1].Value.ToString();
+                cnkiDetail.downLink = linkNode.Attributes[1].Value;
                 cnkiDetail.downLink = cnkiDetail.downLink.Substring(cnkiDetail.downLink.IndexOf("../") + 3);
             }
             cnkiDetail.chTitle = documentNode.SelectSingleNode("//span[@id=\"chTitle\"]").InnerText.Trim();
@@ -164,7 +164,7 @@ namespace mobileLibWebService
             HtmlDocument htmlDocument = new HtmlDocument();
             htmlDocument.LoadHtml(html);
             HtmlNode documentNode = htmlDocument.DocumentNode;
-            string link = documentNode.SelectSingleNode("//div[@id=\"QK_nav\"]/ul/li[2]/a").Attributes[1].Value.ToString();
+            string link = documentNode.SelectSingleNode("//div[@id=\"QK_nav\"]/ul/li[2]/a").Attributes[1].Value;
             string title = documentNode.SelectSingleNode("//span[@id=\"chTitle\"]").InnerText.Trim();
             link = link.Substring(link.IndexOf("../") + 3).Trim();
             link = "http://www.cnki.net/KCMS/" + link;

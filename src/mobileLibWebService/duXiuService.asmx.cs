@@ -56,7 +56,7 @@ namespace mobileLibWebService
                 {
                     duxiuKnowledge eachduxiuknowledge = new duxiuKnowledge();
                     eachduxiuknowledge.title = nodes[i].ChildNodes[3].InnerText.Trim();//标题
-                    eachduxiuknowledge.url = nodes[i].ChildNodes[3].Attributes[1].Value.ToString();//链接
+                    eachduxiuknowledge.url = nodes[i].ChildNodes[3].Attributes[1].Value;//链接
                     eachduxiuknowledge.contentabt = nodes[i].ChildNodes[13].InnerText.Replace("&nbsp;", "").Replace("\n", "").Replace("阅读", "");//简述
                     listduxiuknowledge.Add(eachduxiuknowledge);
                 }
@@ -98,7 +98,7 @@ namespace mobileLibWebService
                 {
                     duxiuKnowledge eachduxiuknowledge = new duxiuKnowledge();
                     eachduxiuknowledge.title = nodes[i].ChildNodes[3].InnerText.Trim();
-                    eachduxiuknowledge.url = nodes[i].ChildNodes[3].Attributes[1].Value.ToString();
+                    eachduxiuknowledge.url = nodes[i].ChildNodes[3].Attributes[1].Value;
                     eachduxiuknowledge.contentabt = nodes[i].ChildNodes[13].InnerText.Replace("&nbsp;", "").Replace("\n", "").Replace("阅读", "");
                     listduxiuknowledge.Add(eachduxiuknowledge);
                 }
@@ -139,7 +139,7 @@ namespace mobileLibWebService
                 {
                     duxiuJournal eachduxiujournal = new duxiuJournal();
                     eachduxiujournal.chineseTitle = nodes[i].ChildNodes[2].InnerText.Trim();
-                    eachduxiujournal.listUrl = nodes[i].ChildNodes[2].Attributes[0].Value.ToString();
+                    eachduxiujournal.listUrl = nodes[i].ChildNodes[2].Attributes[0].Value;
                     eachduxiujournal.listAbstract = nodes[i].ChildNodes[4].InnerText.Replace("&nbsp", "").Replace("\n", "").Replace("阅读", "");
                     listduxiujournal.Add(eachduxiujournal);
                 }
@@ -180,7 +180,7 @@ namespace mobileLibWebService
                 {
                     duxiuJournal eachduxiujournal = new duxiuJournal();
                     eachduxiujournal.chineseTitle = nodes[i].ChildNodes[2].InnerText.Trim();
-                    eachduxiujournal.listUrl = nodes[i].ChildNodes[2].Attributes[0].Value.ToString();
+                    eachduxiujournal.listUrl = nodes[i].ChildNodes[2].Attributes[0].Value;
                     eachduxiujournal.listAbstract = nodes[i].ChildNodes[4].InnerText.Replace("&nbsp", "").Replace("\n", "").Replace("阅读", "");
                     listduxiujournal.Add(eachduxiujournal);
                 }

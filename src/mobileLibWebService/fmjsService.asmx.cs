@@ -60,13 +60,13 @@ namespace mobileLibWebService
                     //来源
                     journal.source = node.SelectSingleNode("td[2]/table[1]/tr[4]/td[2]/a").InnerText;
                     //相关链接
-                    journal.relatedLink = node.SelectSingleNode("td[2]/table[3]/tr[1]/td[2]/a[1]").Attributes[0].Value.ToString();
+                    journal.relatedLink = node.SelectSingleNode("td[2]/table[3]/tr[1]/td[2]/a[1]").Attributes[0].Value;
                     //外链
-                    journal.linkOut = node.SelectSingleNode("td[2]/table[3]/tr[2]/td[2]/a[2]").Attributes[0].Value.ToString();
+                    journal.linkOut = node.SelectSingleNode("td[2]/table[3]/tr[2]/td[2]/a[2]").Attributes[0].Value;
                     //id
-                    string hw = node.SelectSingleNode("td[2]/table/tr[5]/td[2]/a").Attributes["hw"].Value.ToString();
-                    string hf = node.SelectSingleNode("td[2]/table/tr[5]/td[2]/a").Attributes["hf"].Value.ToString();
-                    string pid = node.SelectSingleNode("td[2]/table/tr[5]/td[2]/a").Attributes["pid"].Value.ToString();
+                    string hw = node.SelectSingleNode("td[2]/table/tr[5]/td[2]/a").Attributes["hw"].Value;
+                    string hf = node.SelectSingleNode("td[2]/table/tr[5]/td[2]/a").Attributes["hf"].Value;
+                    string pid = node.SelectSingleNode("td[2]/table/tr[5]/td[2]/a").Attributes["pid"].Value;
                     journal.id = "hw=" + hw + "&hf=" + hf + "&pid=" + pid;
                     journals.Add(journal);
                 }

@@ -466,7 +466,7 @@ namespace mobileLibWebService
         {
             HtmlDocument doc = new HtmlDocument();
             doc.LoadHtml(content);
-            string url = doc.DocumentNode.SelectSingleNode("//body/h2/a").Attributes["href"].Value.ToString();
+            string url = doc.DocumentNode.SelectSingleNode("//body/h2/a").Attributes["href"].Value;
             url = System.Web.HttpUtility.HtmlDecode(url);
             return url;
         }
@@ -560,7 +560,7 @@ namespace mobileLibWebService
             HtmlNode targetNode = node.SelectSingleNode(xpath);
             if (targetNode != null)
             {
-                return targetNode.Attributes["href"].Value.ToString();
+                return targetNode.Attributes["href"].Value;
             }
             return null;
         }

@@ -49,14 +49,14 @@ namespace mobileLibWebService
                     {
                         paper.title = clsHtmlOperation.ExtractTextFromNode(list[i], "tr[1]/td[3]/span", true, false, false);
                         HtmlNode imgnode1 = list[i].SelectSingleNode("tr[1]/td[3]/span/span/a" + "/img");
-                        paper.downId = imgnode1.Attributes["onclick"].Value.ToString();
+                        paper.downId = imgnode1.Attributes["onclick"].Value;
                         
                     }
                     else
                     {
                         paper.title = clsHtmlOperation.ExtractTextFromNode(list[i], "tr[2]/td[3]/span", true, false, false);
                         HtmlNode imgnode1 = list[i].SelectSingleNode("tr[2]/td[3]/span/span/a" + "/img");
-                        paper.downId = imgnode1.Attributes["onclick"].Value.ToString();
+                        paper.downId = imgnode1.Attributes["onclick"].Value;
                     }
                 }
                 else
@@ -97,7 +97,7 @@ namespace mobileLibWebService
             HtmlDocument doc = new HtmlDocument();
             doc.LoadHtml(html);
 
-            string search = doc.DocumentNode.SelectSingleNode("//input[@id=\"statSql\"]").Attributes[3].Value.ToString();
+            string search = doc.DocumentNode.SelectSingleNode("//input[@id=\"statSql\"]").Attributes[3].Value;
             search = HttpUtility.HtmlDecode(search);
 
             search = HttpUtility.UrlEncode(search);
@@ -167,7 +167,7 @@ namespace mobileLibWebService
             HtmlDocument relDoc = new HtmlDocument();
             relDoc.LoadHtml(relhtml);
 
-            string downurl = relDoc.DocumentNode.SelectSingleNode("a").Attributes["href"].Value.ToString();
+            string downurl = relDoc.DocumentNode.SelectSingleNode("a").Attributes["href"].Value;
 
             string downPath = Server.MapPath("/data/sinomed/");
             string filename = title + ".pdf";

@@ -41,7 +41,7 @@ namespace mobileLibWebService
             {
                 springerArticle article = new springerArticle();
                 article.title = node.SelectSingleNode("h2").InnerText;
-                article.link = node.SelectSingleNode("h2/a").Attributes["href"].Value.ToString();
+                article.link = node.SelectSingleNode("h2/a").Attributes["href"].Value;
                 article.info = node.SelectSingleNode(@".//p[@class=""meta""]").InnerText;
 
 

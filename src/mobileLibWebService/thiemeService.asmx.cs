@@ -45,7 +45,7 @@ namespace mobileLibWebService
                 thiemeJournal journal = new thiemeJournal();
                 journal.author = node.SelectSingleNode(@"span[@class=""authors""]").InnerText;
                 journal.title = node.SelectSingleNode(@"a[@class=""articleTitle""]").InnerText;
-                journal.link = node.SelectSingleNode(@"a[@class=""articleTitle""]").Attributes["href"].Value.ToString();
+                journal.link = node.SelectSingleNode(@"a[@class=""articleTitle""]").Attributes["href"].Value;
                 journal.subtitle = node.SelectSingleNode(@"span[@class=""subTitle""]").InnerText;
                 journal.source = node.SelectSingleNode(@"span[@class=""articleSource""]").InnerText;
 

@@ -117,7 +117,7 @@ namespace mobileLibWebService
             pageHtml = HttpUtility.HtmlDecode(pageHtml);
             HtmlDocument htmlDoc = new HtmlDocument();
             htmlDoc.LoadHtml(pageHtml);
-            string fileurlStr = htmlDoc.DocumentNode.SelectSingleNode("//div[@class=\"article_detail\"]/span[@class=\"op\"]/a").Attributes["onclick"].Value.ToString();//管他是哪个方式
+            string fileurlStr = htmlDoc.DocumentNode.SelectSingleNode("//div[@class=\"article_detail\"]/span[@class=\"op\"]/a").Attributes["onclick"].Value;//管他是哪个方式
             //处理信息页的超链接
             fileurlStr = clsHtmlOperation.ExtractStr(fileurlStr, "downpaper('", "');");
             fileurlStr = "http://203.0.113.17" + fileurlStr;
@@ -129,7 +129,7 @@ namespace mobileLibWebService
             for (int i = 0; i < paras.Length; i++)
             {
                 HtmlNode input = htmlDoc.DocumentNode.SelectSingleNode("//input[@name=\"" + paras[i] + "\"]");
-                string str = clsHtmlOperation.UrlEncode(input.Attributes["value"].Value.ToString());
+                string str = clsHtmlOperation.UrlEncode(input.Attributes["value"].Value);
                 str = str.Replace(" ", "+");
                 postdata += paras[i] + "=" + str;
                 if (i < paras.Length - 1)
@@ -145,7 +145,7 @@ namespace mobileLibWebService
             for (int i = 0; i < exportParas.Length; i++)
             {
                 HtmlNode input = htmlDoc.DocumentNode.SelectSingleNode("//input[@name=\"" + exportParas[i] + "\"]");
-                exportPostdata += exportParas[i] + "=" + clsHtmlOperation.UrlEncode(input.Attributes["value"].Value.ToString());
+                exportPostdata += exportParas[i] + "=" + clsHtmlOperation.UrlEncode(input.Attributes["value"].Value);
                 if (i < exportParas.Length - 1)
                 {
                     exportPostdata += "&";
