@@ -48,15 +48,15 @@ namespace mobileLibWebService
                     if (i == 0)
                     {
                         paper.title = clsHtmlOperation.ExtractTextFromNode(list[i], "tr[1]/td[3]/span", true, false, false);
-                        HtmlNode imgnode1 = list[i].SelectSingleNode("tr[1]/td[3]/span/span/a" + "/img");
-                        paper.downId = imgnode1.Attributes["onclick"].Value;
+                        HtmlNode imgNode = list[i].SelectSingleNode("tr[1]/td[3]/span/span/a/img");
+                        paper.downId = imgNode.Attributes["onclick"].Value;
                         
                     }
                     else
                     {
                         paper.title = clsHtmlOperation.ExtractTextFromNode(list[i], "tr[2]/td[3]/span", true, false, false);
-                        HtmlNode imgnode1 = list[i].SelectSingleNode("tr[2]/td[3]/span/span/a" + "/img");
-                        paper.downId = imgnode1.Attributes["onclick"].Value;
+                        HtmlNode imgNode = list[i].SelectSingleNode("tr[2]/td[3]/span/span/a/img");
+                        paper.downId = imgNode.Attributes["onclick"].Value;
                     }
                 }
                 else
